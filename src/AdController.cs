@@ -1,0 +1,44 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+
+// Ads through the ad service; noAds (0 or 1) is kept under PlayerPrefs "noAds".
+public class AdController : MonoBehaviour
+{
+	public enum RewardID { PRIZE_BOX }
+
+	public static int noAds;
+	static AdController _instance;
+	[SerializeField] private string rewardedPlacement = "rewardedVideo";
+	[SerializeField] private DailyPrize dailyPrize;
+
+	void Awake()
+	{
+		_instance = this;
+		noAds = PlayerPrefs.GetInt("noAds", 0);
+	}
+
+	public static AdController Instance() { return _instance; }
+
+	// The reward comes only for a video watched to the end.
+	public void ShowRewardedVideoAd(RewardID id)
+	{
+		Advertisement.Show(rewardedPlacement, new ShowOptions { resultCallback = result => {
+			if (result == ShowResult.Finished && id == RewardID.PRIZE_BOX)
+			{
+				dailyPrize.OpenPrize();
+			}
+		}});
+	}
+
+	public void NoAdsPurchased()
+	{
+		noAds = 1;
+		PlayerPrefs.SetInt("noAds", 1);
+		PlayerPrefs.Save();
+	}
+
+	public bool UsingInterstitials()
+	{
+		return noAds == 0 && ServerSideSettings.CurrentSettings().UsePopupAds();
+	}
+}

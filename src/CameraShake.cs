@@ -1,0 +1,9 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class CameraShake : UnityEngine.MonoBehaviour
+{
+	public void Shake(float strength, float duration) { throw new NotImplementedException(); }
+}

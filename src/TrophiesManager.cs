@@ -1,0 +1,4 @@
+public class TrophiesManager
+{
+	public static int trophyUnlocked;
+}

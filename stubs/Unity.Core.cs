@@ -24,7 +24,7 @@ namespace UnityEngine
 		{
 			if (Dead(obj)) return;
 			if (obj is GameObject g) g.Kill();
-			else if (obj is Component c) c.Kill();
+			else if (obj is Component c && !(c is Transform)) c.Kill();
 			else obj.destroyed = true;
 		}
 
@@ -124,8 +124,9 @@ namespace UnityEngine
 		{
 			if (activeInHierarchy) { active = false; Propagate(false); }
 			foreach (var child in transform.children.ToArray()) child.gameObject.Kill();
-			foreach (var c in components.ToArray()) c.Kill();
+			foreach (var c in components.Skip(1).ToArray()) c.Kill();
 			transform.parent?.children.Remove(transform);
+			transform.destroyed = true;
 			all.Remove(this);
 			destroyed = true;
 		}

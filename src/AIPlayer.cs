@@ -1,8 +1,12 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
+/// <summary>A bot player, run by the master client.</summary>
 public class AIPlayer : NetworkedPlayer
 {
+	public bool spectated;
+
+	// Sent when a client starts spectating this bot.
+	[PunRPC]
+	void MarkSpectated()
+	{
+		spectated = true;
+	}
 }

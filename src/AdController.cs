@@ -8,7 +8,7 @@ public class AdController : MonoBehaviour
 
 	public static int noAds;
 	static AdController _instance;
-	[SerializeField] private string rewardedPlacement = "rewardedVideo";
+	const string rewardedPlacement = "rewardedVideo";
 	[SerializeField] private DailyPrize dailyPrize;
 
 	void Awake()

@@ -1,8 +1,4 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
+/// <summary>The augmented-reality match mode (the arena on a table top).</summary>
 public class ArMatchManager
 {
 	public static bool inArMode;

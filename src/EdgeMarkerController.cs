@@ -1,10 +1,31 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
-public class EdgeMarkerController
+/// <summary>Screen-edge markers pointing at living teammates, in their colours (none for the local player).</summary>
+public class EdgeMarkerController : MonoBehaviour
 {
 	public static EdgeMarkerController Instance;
-	public void SetUp(NetworkedPlayer player, int index, Color color) { throw new NotImplementedException(); }
+
+	[SerializeField] private Image[] markers;
+	NetworkedPlayer[] players;
+
+	void Awake()
+	{
+		Instance = this;
+		players = new NetworkedPlayer[markers.Length];
+		Update();
+	}
+
+	public void SetUp(NetworkedPlayer player, int index, Color color)
+	{
+		players[index] = player;
+		markers[index].color = color;
+		Update();
+	}
+
+	void Update()
+	{
+		for (int i = 0; i < markers.Length; i++)
+			markers[i].gameObject.SetActive(players[i] != null && players[i] != NetworkedPlayer.myPlayer && players[i].IsAlive());
+	}
 }

@@ -1,6 +1,1 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
-public enum GameType { FFA, AR }
+public enum GameType { FFA, AR, DUOS }

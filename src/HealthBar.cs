@@ -1,9 +1,15 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
-public class HealthBar : UnityEngine.MonoBehaviour
+/// <summary>The bar over a player; a teammate's also shows its number in its colour.</summary>
+public class HealthBar : MonoBehaviour
 {
-	public void MarkAsTeamMember(int number, Color color) { throw new NotImplementedException(); }
+	[SerializeField] private Text numberText;
+	[SerializeField] private Image teamIcon;
+
+	public void MarkAsTeamMember(int number, Color color)
+	{
+		numberText.text = number.ToString();
+		teamIcon.color = color;
+	}
 }

@@ -1,8 +1,7 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
-public class HealthPickup
+/// <summary>Health packs lying in the world.</summary>
+public class HealthPickup : MonoBehaviour
 {
+	public int count = 1;
 }

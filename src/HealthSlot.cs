@@ -1,10 +1,21 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
-public class HealthSlot : UnityEngine.MonoBehaviour
+/// <summary>The HUD slot of the health packs carried, and of a health pickup near the player.</summary>
+public class HealthSlot : MonoBehaviour
 {
-	public void Populate(int count) { throw new NotImplementedException(); }
-	public void SetComparison(HealthPickup pickup) { throw new NotImplementedException(); }
+	[SerializeField] private Text countText;
+	[SerializeField] private GameObject comparison;
+	[SerializeField] private Text comparisonText;
+
+	public void Populate(int count)
+	{
+		countText.text = count.ToString();
+	}
+
+	public void SetComparison(HealthPickup pickup)
+	{
+		comparison.SetActive(pickup != null);
+		if (pickup != null) comparisonText.text = "+" + pickup.count;
+	}
 }

@@ -1,9 +1,7 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
-public class LaserPointer : UnityEngine.MonoBehaviour
+/// <summary>The aiming laser of a gun model; turned off on pickups and in the HUD slots.</summary>
+public class LaserPointer : MonoBehaviour
 {
-	public void Hide() { throw new NotImplementedException(); }
+	public void Hide() => gameObject.SetActive(false);
 }

@@ -1,11 +1,35 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
-public class MenuMatchOverMP : UnityEngine.MonoBehaviour
+/// <summary>The match-over screen (hidden until shown): the place reached out of the total, and playing again.</summary>
+public class MenuMatchOverMP : MonoBehaviour
 {
-	public static MenuMatchOverMP Instance() { throw new NotImplementedException(); }
-	public void PlayAgain(object unknown, bool flag) { throw new NotImplementedException(); }
-	public void Populate(int a, int b) { throw new NotImplementedException(); }
+	static MenuMatchOverMP instance;
+
+	[SerializeField] private Text placeText;
+	[SerializeField] private Text totalText;
+
+	public static MenuMatchOverMP Instance()
+	{
+		return instance;
+	}
+
+	void Awake()
+	{
+		instance = this;
+		gameObject.SetActive(false);
+	}
+
+	public void Populate(int place, int total)
+	{
+		gameObject.SetActive(true);
+		placeText.text = "#" + place;
+		totalText.text = "/" + total;
+	}
+
+	public void PlayAgain(object sender, bool offline)
+	{
+		gameObject.SetActive(false);
+		NetworkManagerWiz.Instance().JoinRandomGame(offline);
+	}
 }

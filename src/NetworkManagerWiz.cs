@@ -6,7 +6,7 @@ public class NetworkManagerWiz : MonoBehaviour
 	public static E_REGION serverRegion;
 	static NetworkManagerWiz _instance;
 	static readonly CloudRegionCode[] regionCodes = { CloudRegionCode.none, CloudRegionCode.us, CloudRegionCode.eu, CloudRegionCode.asia, CloudRegionCode.sa };
-	[SerializeField] private string gameVersion = "1.0";
+	const string gameVersion = "1.0";
 
 	void Awake()
 	{

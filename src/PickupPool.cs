@@ -1,11 +1,13 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>Hands out network pickups made from their prefabs (Resources/Prefabs/TYPE); only the master can.</summary>
 public class PickupPool
 {
-	public static PickupPool Instance;
-	public ClothingPickup NewClothingPickup() { throw new NotImplementedException(); }
-	public WeaponPickup NewWeaponPickup() { throw new NotImplementedException(); }
+	public static PickupPool Instance = new PickupPool();
+
+	public WeaponPickup NewWeaponPickup() => New<WeaponPickup>();
+	public ClothingPickup NewClothingPickup() => New<ClothingPickup>();
+
+	public T New<T>() where T : WorldPickup =>
+		PhotonNetwork.isMasterClient ? PhotonNetwork.InstantiateSceneObject("Prefabs/" + typeof(T).Name, Vector3.zero, Quaternion.identity, 0, null).GetComponent<T>() : null;
 }

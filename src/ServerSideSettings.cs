@@ -1,15 +1,20 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>The settings the game server decides; the defaults ship in Resources/ServerSideSettings.json.</summary>
+[System.Serializable]
 public class ServerSideSettings
 {
-	public static ServerSideSettings CurrentSettings() { throw new NotImplementedException(); }
+	static ServerSideSettings current;
+
 	public bool lootSetupRecovery_onJoin;
 	public bool allowRequestSetup;
 	public bool allowRequestOnComparison;
 	public bool ammoRecovery;
 	public bool alternateGameEndMethod;
-	public bool UsePopupAds() { throw new NotImplementedException(); }
+	public bool popupAds;
+
+	public static ServerSideSettings CurrentSettings() =>
+		current ?? (current = JsonUtility.FromJson<ServerSideSettings>(Resources.Load<TextAsset>("ServerSideSettings").text));
+
+	public bool UsePopupAds() => popupAds;
 }

@@ -1,10 +1,24 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
-public class TutorialManager
+/// <summary>Runs the tutorial match; Current() is null in a normal match.</summary>
+public class TutorialManager : MonoBehaviour
 {
-	public static TutorialManager Current() { throw new NotImplementedException(); }
-	public void QuitTutorial(bool flag) { throw new NotImplementedException(); }
+	static TutorialManager current;
+
+	public static TutorialManager Current()
+	{
+		return current;
+	}
+
+	void Awake()
+	{
+		current = this;
+	}
+
+	/// <summary>Ends the tutorial match; completed (not merely quit) is remembered.</summary>
+	public void QuitTutorial(bool completed)
+	{
+		if (completed) PlayerPrefs.SetInt("tutorialComplete", 1);
+		MatchManager.Instance().EndMatch();
+	}
 }

@@ -728,7 +728,7 @@ public class UIManager : Photon.PunBehaviour
 		{
 			_lastValidRem = remaining;
 			_lastValidTot = total;
-			_lastValidRemT = remainingTeams.Count;
+			_lastValidRemT = MatchManager.Instance().RemainingTeams();
 			_lastValidTotT = totalTeams;
 		}
 

@@ -47,7 +47,8 @@ namespace UnityEngine
 			get => instance ?? (instance = sharedMaterial != null ? new Material(sharedMaterial) : new Material("Default-Material"));
 			set { instance = value; }
 		}
-		public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
+		Bounds? custom; // Unity 2021.2+: setting bounds overrides the computed ones
+		public Bounds bounds { get => custom ?? new Bounds(transform.position, transform.lossyScale); set => custom = value; }
 	}
 
 	public class MeshRenderer : Renderer { }

@@ -13,8 +13,6 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		public static bool isInitialized => true;
-
 		public static void Show(string placementId, ShowOptions options)
 		{
 			Debug.Log("Ad watched: " + placementId);

@@ -17,8 +17,6 @@ namespace Photon
 	public class PunBehaviour : MonoBehaviour
 	{
 		public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
-		public virtual void OnJoinedRoom() { }
-		public virtual void OnLeftRoom() { }
 	}
 }
 
@@ -30,16 +28,15 @@ namespace ExitGames.Client.Photon
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer }
+public enum PhotonTargets { All, MasterClient }
 
-public enum CloudRegionCode { eu, us, asia, jp, au, sa, none }
+public enum CloudRegionCode { eu, us, asia, sa, none }
 
 public class PhotonPlayer
 {
 	public int ID;
 	public string NickName;
 	public bool IsLocal;
-	public bool IsMasterClient => IsLocal && PhotonNetwork.isMasterClient;
 }
 
 public static class PhotonNetwork
@@ -64,7 +61,6 @@ public static class PhotonNetwork
 	public static bool inRoom { get; private set; }
 	public static bool isMasterClient => offlineMode || inRoom;
 	public static PhotonPlayer player { get; } = new PhotonPlayer { ID = 1, NickName = "Player", IsLocal = true };
-	public static PhotonPlayer[] playerList => new[] { player }.Concat(others).ToArray();
 	public static CloudRegionCode CloudRegion { get; private set; } = CloudRegionCode.none;
 
 	public static bool ConnectToRegion(CloudRegionCode region, string gameVersion)
@@ -84,40 +80,25 @@ public static class PhotonNetwork
 	}
 
 	/// <summary>No room is open anywhere, so this creates one and the local client is its master.</summary>
-	public static bool JoinRandomRoom()
-	{
-		connected = inRoom = true;
-		Broadcast(b => b.OnJoinedRoom());
-		return true;
-	}
+	public static bool JoinRandomRoom() => connected = inRoom = true;
 
 	public static bool LeaveRoom()
 	{
-		inRoom = false;
 		others.Clear();
-		Broadcast(b => b.OnLeftRoom());
-		return true;
+		return inRoom = false;
 	}
 
 	/// <summary>Stand-in entry: another player joins the room.</summary>
 	public static PhotonPlayer AnnouncePlayer(string nickName)
 	{
-		var p = new PhotonPlayer { ID = playerList.Max(x => x.ID) + 1, NickName = nickName };
+		var p = new PhotonPlayer { ID = others.Count + 2, NickName = nickName };
 		others.Add(p);
-		Broadcast(b => b.OnPhotonPlayerConnected(p));
+		foreach (var b in UnityEngine.Object.FindObjectsOfType<Photon.PunBehaviour>()) b.OnPhotonPlayerConnected(p);
 		return p;
 	}
 
-	static void Broadcast(Action<Photon.PunBehaviour> callback)
-	{
-		foreach (var b in UnityEngine.Object.FindObjectsOfType<Photon.PunBehaviour>()) callback(b);
-	}
-
-	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group) =>
-		UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefabName), position, rotation);
-
 	public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data) =>
-		isMasterClient ? Instantiate(prefabName, position, rotation, group) : null;
+		isMasterClient ? UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefabName), position, rotation) : null;
 
 	internal static void Reset()
 	{
@@ -152,9 +133,7 @@ public class PhotonView : Photon.MonoBehaviour
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
-		bool local = target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered
-			&& (target != PhotonTargets.MasterClient || PhotonNetwork.isMasterClient);
-		if (local) Deliver(methodName, parameters);
+		if (target == PhotonTargets.All || PhotonNetwork.isMasterClient) Deliver(methodName, parameters);
 		else PhotonNetwork.sentToOthers.Add(new PhotonNetwork.SentRpc { targets = target, viewID = viewID, method = methodName, args = parameters });
 	}
 

@@ -42,11 +42,7 @@ namespace UnityEngine
 		public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
 		public bool receiveShadows = true;
 		Material instance;
-		public Material material
-		{
-			get => instance ?? (instance = sharedMaterial != null ? new Material(sharedMaterial) : new Material("Default-Material"));
-			set { instance = value; }
-		}
+		public Material material => instance ?? (instance = sharedMaterial != null ? new Material(sharedMaterial) : new Material("Default-Material"));
 		Bounds? custom; // Unity 2021.2+: setting bounds overrides the computed ones
 		public Bounds bounds { get => custom ?? new Bounds(transform.position, transform.lossyScale); set => custom = value; }
 	}
@@ -54,15 +50,14 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 
 	public class Collider : Component { public bool enabled = true; }
-	public class SphereCollider : Collider { public float radius = 0.5f; }
+	public class SphereCollider : Collider { }
 	public class BoxCollider : Collider { }
 
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = Color.white;
 		public Material(string name) { this.name = name; }
-		public Material(Material source) : this(source.name) { mainTexture = source.mainTexture; color = source.color; }
+		public Material(Material source) : this(source.name) { mainTexture = source.mainTexture; }
 	}
 
 	public class Texture : Object { }
@@ -132,10 +127,8 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public void SetInteger(string name, int value) => parameters[name] = value;
-		public void SetFloat(string name, float value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
 		public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = State };
 	}
 
@@ -199,7 +192,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine.UI
@@ -218,7 +211,6 @@ namespace UnityEngine.UI
 	}
 
 	public class LayoutElement : MonoBehaviour { }
-	public class Button : MonoBehaviour { }
 }
 
 namespace TMPro

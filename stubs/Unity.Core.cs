@@ -33,14 +33,6 @@ namespace UnityEngine
 
 		public static GameObject Instantiate(GameObject original) => original.Clone(original.transform.position, original.transform.rotation);
 		public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => original.Clone(position, rotation);
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			if (original is GameObject g) return Instantiate(g) as T;
-			var c = original as Component;
-			return (T)(Object)Instantiate(c.gameObject).components[c.gameObject.components.IndexOf(c)];
-		}
-
-		public static T FindObjectOfType<T>() => FindObjectsOfType<T>().FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() =>
 			GameObject.all.ToArray().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 	}
@@ -218,8 +210,6 @@ namespace UnityEngine
 		public Vector3 localScale { get; set; } = Vector3.one;
 
 		public Transform parent { get => parentTransform; set => SetParent(value); }
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
 		public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 		public Quaternion rotation
 		{
@@ -331,7 +321,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public void StartCoroutine(IEnumerator routine) => EngineLoop.Start(this, routine);
-		public void StopAllCoroutines() => EngineLoop.routines.RemoveAll(r => r.owner == this);
 	}
 
 	public class WaitForSeconds
@@ -441,7 +430,5 @@ namespace UnityEngine
 	{
 		public static void Log(object message) => Console.WriteLine(message);
 		public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-		public static void LogError(object message) => Console.WriteLine("Error: " + message);
 	}
 }

@@ -1,7 +1,8 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
-/// <summary>The start: loads the menu scene, then the match scene, each running a few seconds of frames; the game's log goes to the console.</summary>
+/// <summary>The start: loads the menu scene, then the match scene (its countdown, start and end, shown each second), each running seconds of frames; the game's log goes to the console.</summary>
 public static class Program
 {
 	public static void Main()
@@ -10,8 +11,14 @@ public static class Program
 		MenuScene.Build();
 		EngineLoop.Run(3);
 		Console.WriteLine("== Match scene");
-		MatchScene.Build();
-		EngineLoop.Run(3);
+		var match = MatchScene.Build();
+		for (int second = 1; second <= 14; second++)
+		{
+			EngineLoop.Run(1);
+			Console.WriteLine("-- {0} s: countdown {1}, started {2}, ended {3}, {4}, match over {5}", second, match.Get<Text>("countDownTimer").text,
+				match.match.MatchStarted(), match.match.GameHasEnded(), match.Get<Text>("playerCountRemaining").text,
+				match.matchOver.gameObject.activeSelf ? match.Get<Text>("MatchOverMenu/placeText").text + match.Get<Text>("MatchOverMenu/totalText").text : "no");
+		}
 		Console.WriteLine("== {0} frames, {1:F1} s of game time", Time.frameCount, Time.time);
 	}
 }

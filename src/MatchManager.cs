@@ -12,6 +12,12 @@ public class MatchManager : MonoBehaviour
 	public GameType gameType;
 	public Dictionary<NetworkedPlayer, PlayerState> players = new Dictionary<NetworkedPlayer, PlayerState>();
 	bool started, ended;
+	// Seconds of matchmaking once in a room; the HUD counts the last 10 down.
+	[SerializeField] float matchmakingTime = 10;
+	float timeLeft;
+	int reportedTotal = -1, reportedRemaining = -1;
+	float nextEvaluation;
+	bool spectating;
 
 	public class PlayerState
 	{
@@ -34,11 +40,80 @@ public class MatchManager : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		timeLeft = matchmakingTime;
 	}
 
+	/// <summary>
+	/// In a room: counts the matchmaking time down on the HUD, starts the match at zero, and reports the
+	/// players still in to the HUD, which decides when the match is over.
+	/// </summary>
 	void Update()
 	{
 		Sync();
+		if (!PhotonNetwork.inRoom || ended)
+		{
+			return;
+		}
+		if (!started)
+		{
+			timeLeft = Mathf.Max(timeLeft - Time.deltaTime, 0);
+			UIManager.Instance().UpdateCountdownTimer(timeLeft, matchmakingTime);
+			if (timeLeft <= 0)
+			{
+				StartMatch();
+				UIManager.Instance().HideStartPanel();
+				if (IsTeamMode())
+				{
+					UIManager.Instance().PopulateTeammateUI(Team(NetworkedPlayer.myTeam));
+				}
+				reportedTotal = -1;
+			}
+		}
+		ReportPlayers();
+	}
+
+	// The players still in go to the HUD whenever one spawns, dies or leaves, and at the start; the
+	// state is evaluated each second. A dead local player in a team mode spectates the team.
+	void ReportPlayers()
+	{
+		int total = TotalPlayers(), remaining = RemainingPlayers();
+		if (total != reportedTotal || remaining != reportedRemaining)
+		{
+			reportedTotal = total;
+			reportedRemaining = remaining;
+			var scores = new List<ScoreboardEntry>();
+			foreach (var entry in players)
+			{
+				if (entry.Key == null || !entry.Value.hasSpawned || entry.Value.isDead) continue;
+				scores.Add(new ScoreboardEntry { player = entry.Key.photonView.owner, aiPhotonViewId = entry.Key is AIPlayer ? entry.Key.photonView.viewID : -1, team = entry.Value.teamId });
+			}
+			UIManager.Instance().RefreshPlayerList(scores);
+			if (!spectating && IsTeamMode() && NetworkedPlayer.myPlayer != null && NetworkedPlayer.myPlayer.isDead)
+			{
+				spectating = true;
+				UIManager.Instance().Spectate(Team(NetworkedPlayer.myTeam));
+			}
+		}
+		if (Time.time >= nextEvaluation)
+		{
+			nextEvaluation = Time.time + 1;
+			UIManager.Instance().EvaluateGameState(players);
+		}
+	}
+
+	bool IsTeamMode()
+	{
+		return gameType != GameType.FFA && gameType != GameType.AR;
+	}
+
+	List<NetworkedPlayer> Team(int teamId)
+	{
+		var team = new List<NetworkedPlayer>();
+		foreach (var entry in players)
+		{
+			if (entry.Value.teamId == teamId) team.Add(entry.Key);
+		}
+		return team;
 	}
 
 	// The states follow the players still here; one who left keeps its last state.
@@ -73,8 +148,10 @@ public class MatchManager : MonoBehaviour
 		return ended;
 	}
 
+	/// <summary>Ends the match and leaves the room, once.</summary>
 	public void EndMatch()
 	{
+		if (ended) return;
 		ended = true;
 		LeaveEarly();
 	}

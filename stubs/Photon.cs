@@ -129,6 +129,9 @@ public class PhotonView : Photon.MonoBehaviour
 
 	public bool isMine => PhotonNetwork.isMasterClient;
 
+	/// <summary>Every view here is the local client's.</summary>
+	public PhotonPlayer owner => PhotonNetwork.player;
+
 	public static PhotonView Find(int viewID) => PhotonNetwork.views.TryGetValue(viewID, out var v) && v != null ? v : null;
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)

@@ -202,6 +202,7 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0;
 		public static int Min(int a, int b) => Math.Min(a, b);
+		public static float Max(float a, float b) => Math.Max(a, b);
 		public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
 		public static bool Approximately(float a, float b) => MathF.Abs(a - b) < 1e-5f;
 	}

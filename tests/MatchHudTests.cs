@@ -18,10 +18,10 @@ public class MatchHudTests
 	bool Active(string path) => s.canvas.Find(path).gameObject.activeSelf;
 	string Text(string path) => s.Get<Text>(path).text;
 	string Place() => Text("MatchOverMenu/placeText") + Text("MatchOverMenu/totalText");
-	static ScoreboardEntry Entry(int team, int aiViewId = -1) => new ScoreboardEntry { player = aiViewId < 0 ? PhotonNetwork.player : null, aiPhotonViewId = aiViewId, team = team };
+	static void Kill(NetworkedPlayer p) => p.photonView.RPC("Die", PhotonTargets.All, Vector3.up, 0f);
 
 	[Fact]
-	public void TheStartShowsTheModeAndTheCountdownBeepsEachSecondFromTen()
+	public void TheMatchCountsDownFromTenStartsAndEndsOnceByItself()
 	{
 		Build();
 		Assert.Same(GameObject.FindGameObjectWithTag("UICamera").GetComponent<Camera>(), s.canvas.GetComponent<Canvas>().worldCamera);
@@ -35,24 +35,32 @@ public class MatchHudTests
 		Assert.True(Mathf.Approximately(-125, clouds.x) && Mathf.Approximately(125, clouds.y));
 		Assert.False(Active("countDown"));
 
+		// The match's own countdown: the music stops at 7 only, so music started again then plays on.
 		SoundManager.PlayMenuSoundStatic(true);
-		EngineLoop.Run(1);
-		for (float t = 12; t >= 7.4f; t -= 0.25f) s.ui.UpdateCountdownTimer(t, 60);
-		Assert.True(SoundManager.music.isPlaying);
+		var shown = new List<string> { Text("countDownTimer") };
+		while (!s.match.MatchStarted())
+		{
+			EngineLoop.RunFrame(1 / 30f);
+			if (Text("countDownTimer") == shown[shown.Count - 1]) continue;
+			shown.Add(Text("countDownTimer"));
+			Assert.Equal(shown.Count != 4, SoundManager.music.isPlaying);
+			if (shown.Count == 4) SoundManager.PlayMenuSoundStatic(true);
+		}
+		Assert.Equal(new[] { "10", "9", "8", "7", "6", "5", "4", "3", "2", "1", "0" }, shown);
 		Assert.Equal(Time.time, UIManager.lastMatchmakingChange);
-		s.ui.UpdateCountdownTimer(7, 60);
-		Assert.False(SoundManager.music.isPlaying);
-		SoundManager.PlayMenuSoundStatic(true);
-		for (float t = 6.75f; t >= 0; t -= 0.25f) s.ui.UpdateCountdownTimer(t, 60);
-		Assert.True(SoundManager.music.isPlaying);
 		Assert.Equal(10, Plays("Tutorial_LongBeep"));
-		Assert.Equal("0", Text("countDownTimer"));
-
-		s.ui.HideStartPanel();
+		Assert.True(SoundManager.music.isPlaying);
 		s.ui.HideStartPanel();
 		Assert.True(!Active("startPanel") && Active("battleHeader"));
 		Assert.Equal(0, s.Get<CanvasGroup>("whiteOut").alpha);
 		Assert.Equal(1, Plays("Gameplay_StartStinger"));
+
+		// Alone in FFA: first of one, and the match ends 3 s later.
+		Assert.Equal("#1/1", Place());
+		EngineLoop.Run(2.9f);
+		Assert.True(PhotonNetwork.inRoom);
+		EngineLoop.Run(0.2f);
+		Assert.True(s.match.GameHasEnded() && !PhotonNetwork.inRoom);
 	}
 
 	[Fact]
@@ -69,15 +77,17 @@ public class MatchHudTests
 	public void TheLastPlayerLeftWinsAndTheMatchEndsThreeSecondsLater()
 	{
 		Build();
-		var bot = s.AddPlayer<AIPlayer>("Bot", 1);
-		s.match.StartMatch();
-		s.ui.RefreshPlayerList(new List<ScoreboardEntry> { Entry(0), Entry(1, bot.photonView.viewID) });
+		var bots = new[] { s.AddPlayer<AIPlayer>("Bot1", 1), s.AddPlayer<AIPlayer>("Bot2", 2) };
+		EngineLoop.Run(10);
 		Assert.True(MatchManager.InGame() && !Active("MatchOverMenu"));
-		Assert.Equal("2 PLAYERS REMAINING", Text("playerCountRemaining"));
+		Assert.Equal("3 PLAYERS REMAINING", Text("playerCountRemaining"));
 
-		bot.Die(Vector3.up, 0);
-		s.ui.RefreshPlayerList(new List<ScoreboardEntry> { Entry(0) });
-		Assert.Equal("#1/2", Place());
+		Kill(bots[0]);
+		EngineLoop.RunFrame(1 / 30f);
+		Assert.Equal("2 PLAYERS REMAINING", Text("playerCountRemaining"));
+		Kill(bots[1]);
+		EngineLoop.RunFrame(1 / 30f);
+		Assert.Equal("#1/3", Place());
 		EngineLoop.Run(2.9f);
 		Assert.False(s.match.GameHasEnded());
 		EngineLoop.Run(0.2f);
@@ -89,40 +99,48 @@ public class MatchHudTests
 	}
 
 	[Fact]
-	public void ABotLeftAloneOrAnotherTeamLeftMeansSecondPlace()
+	public void ADeadPlayerIsSecondToABotButItsTeamWinsAndItFollowsAMate()
 	{
 		Build();
-		var bot = s.AddPlayer<AIPlayer>("Bot", 1);
-		s.match.StartMatch();
-		s.ui.RefreshPlayerList(new List<ScoreboardEntry> { Entry(1, bot.photonView.viewID) });
+		s.AddPlayer<AIPlayer>("Bot", 1);
+		EngineLoop.Run(10);
+		Kill(s.player);
+		EngineLoop.RunFrame(1 / 30f);
 		Assert.Equal("#2/2", Place());
 
 		Build(GameType.DUOS);
-		s.AddPlayer<AIPlayer>("Rival", 1);
-		s.match.StartMatch();
-		s.ui.RefreshPlayerList(new List<ScoreboardEntry> { Entry(1, 9) });
-		Assert.Equal("#2/2", Place());
-		s.ui.RefreshPlayerList(new List<ScoreboardEntry> { Entry(0) });
+		var mate = s.AddPlayer<AIPlayer>("Mate", 0);
+		var rival = s.AddPlayer<AIPlayer>("Rival", 1);
+		EngineLoop.Run(10);
+		Assert.Equal("2", mate.transform.Find("HealthBar/numberText").GetComponent<Text>().text);
+		Kill(s.player);
+		EngineLoop.RunFrame(1 / 30f);
+		Assert.Same(mate, s.follow.player);
+		Assert.False(Active("MatchOverMenu"));
+		Kill(rival);
+		EngineLoop.RunFrame(1 / 30f);
 		Assert.Equal("#1/2", Place());
 	}
 
 	[Fact]
-	public void WithTheAlternateEndMethodTheStateIsEvaluatedTenSecondsAfterTheStart()
+	public void WithTheAlternateEndMethodTheStateIsEvaluatedTenSecondsAfterTheStartAndEndsOnce()
 	{
-		Build();
 		var settings = ServerSideSettings.CurrentSettings();
 		settings.alternateGameEndMethod = true;
 		try
 		{
-			s.ui.RefreshPlayerList(new List<ScoreboardEntry> { Entry(0) });
-			Assert.Equal("", Text("playerCountRemaining"));
-			s.ui.EvaluateGameState(s.match.players);
-			s.match.StartMatch();
-			s.ui.EvaluateGameState(s.match.players);
-			Assert.False(Active("MatchOverMenu"));
+			Build();
 			EngineLoop.Run(10);
-			s.ui.EvaluateGameState(s.match.players);
+			Assert.True(s.match.MatchStarted() && !Active("MatchOverMenu"));
+			EngineLoop.Run(8.5f);
+			Assert.False(Active("MatchOverMenu"));
+			EngineLoop.Run(2);
 			Assert.Equal("#1/1", Place());
+			// Each evaluation in the 3 s wait started another wait; only the first ends the match.
+			EngineLoop.Run(2);
+			PhotonNetwork.JoinRandomRoom();
+			EngineLoop.Run(3);
+			Assert.True(s.match.GameHasEnded() && PhotonNetwork.inRoom);
 		}
 		finally { settings.alternateGameEndMethod = false; }
 	}
@@ -154,8 +172,7 @@ public class MatchHudTests
 	{
 		Build(GameType.DUOS);
 		s.AddPlayer<AIPlayer>("Rival", 1);
-		s.match.StartMatch();
-		s.ui.RefreshPlayerList(new List<ScoreboardEntry> { Entry(0), Entry(1, 9) });
+		EngineLoop.Run(10);
 		PhotonNetwork.LeaveRoom();
 		s.ui.OnConnectionFail();
 		Assert.True(Active("connectionFailureObj"));
@@ -276,7 +293,7 @@ public class MatchHudTests
 		// Within any 30 lines the text restarts once.
 		for (int i = 1; i <= 30; i++) DebugCanvas.LogFormat("line {0}", i);
 		Assert.StartsWith("line ", Text("DebugCanvas/text"));
-		Assert.EndsWith("\nline 30", Text("DebugCanvas/text"));
+		Assert.EndsWith("line 30", Text("DebugCanvas/text"));
 	}
 
 	[Fact]

@@ -38,6 +38,7 @@ public class SmallBehaviourTests
 	public void TutorialScreenHidesAtStartAndHoldingBothButtonsCountsDown()
 	{
 		var s = MatchScene.Build();
+		PhotonNetwork.LeaveRoom(); // not in a room yet: no match countdown beeps
 		var tutorial = s.world.tutorial;
 		var left = tutorial.transform.Find("LeftButton").GetComponent<TutorialButton>();
 		var right = tutorial.transform.Find("RightButton").GetComponent<TutorialButton>();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 // No analytics service runs here: each event is logged and kept in `sent`.
@@ -10,6 +9,16 @@ public class AnalyticsManager
 	public static void CustomEvent(string eventName, Dictionary<string, object> data)
 	{
 		sent.Add(eventName);
-		Debug.Log("Analytics: " + eventName + (data == null ? "" : " " + string.Join(", ", data.Select(p => p.Key + "=" + p.Value))));
+		string line = "Analytics: " + eventName;
+		if (data != null)
+		{
+			var pairs = new List<string>();
+			foreach (var p in data)
+			{
+				pairs.Add(p.Key + "=" + p.Value);
+			}
+			line += " " + string.Join(", ", pairs);
+		}
+		Debug.Log(line);
 	}
 }

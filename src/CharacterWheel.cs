@@ -6,12 +6,19 @@ using UnityEngine;
 public class CharacterWheel : MonoBehaviour
 {
 	[Serializable]
-	public class Skin { public string head; public string productId; }
+	public class Skin
+	{
+		public string head;
+		public string productId;
+	}
 
 	public static CharacterWheel Instance;
 	[SerializeField] private Skin[] skins;
 
-	void Awake() { Instance = this; }
+	void Awake()
+	{
+		Instance = this;
+	}
 
 	public void ProcessIAP(string productId)
 	{

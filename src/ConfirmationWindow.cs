@@ -7,9 +7,15 @@ public class ConfirmationWindow : MonoBehaviour
 	[SerializeField] private GameObject window;
 	[SerializeField] private Text message;
 
-	void Awake() { _instance = this; }
+	void Awake()
+	{
+		_instance = this;
+	}
 
-	public static ConfirmationWindow Instance() { return _instance; }
+	public static ConfirmationWindow Instance()
+	{
+		return _instance;
+	}
 
 	public void Open(string text)
 	{

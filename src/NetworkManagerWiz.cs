@@ -19,9 +19,15 @@ public class NetworkManagerWiz : MonoBehaviour
 		if (!PhotonNetwork.connected) Connect();
 	}
 
-	public static NetworkManagerWiz Instance() { return _instance; }
+	public static NetworkManagerWiz Instance()
+	{
+		return _instance;
+	}
 
-	public static bool IsInOfflineMode() { return PhotonNetwork.offlineMode; }
+	public static bool IsInOfflineMode()
+	{
+		return PhotonNetwork.offlineMode;
+	}
 
 	// offline: a match against bots on this device, without the server.
 	public void JoinRandomGame(bool offline)

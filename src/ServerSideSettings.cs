@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>The settings the game server decides; the defaults ship in Resources/ServerSideSettings.json.</summary>
+/// <summary>
+/// The settings the game server decides; the defaults ship in Resources/ServerSideSettings.json.
+/// </summary>
 [System.Serializable]
 public class ServerSideSettings
 {
@@ -13,8 +15,17 @@ public class ServerSideSettings
 	public bool alternateGameEndMethod;
 	public bool popupAds;
 
-	public static ServerSideSettings CurrentSettings() =>
-		current ?? (current = JsonUtility.FromJson<ServerSideSettings>(Resources.Load<TextAsset>("ServerSideSettings").text));
+	public static ServerSideSettings CurrentSettings()
+	{
+		if (current == null)
+		{
+			current = JsonUtility.FromJson<ServerSideSettings>(Resources.Load<TextAsset>("ServerSideSettings").text);
+		}
+		return current;
+	}
 
-	public bool UsePopupAds() => popupAds;
+	public bool UsePopupAds()
+	{
+		return popupAds;
+	}
 }

@@ -337,7 +337,7 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 	}
 
-	/// <summary>The player loop: one call runs one frame. Reset unloads everything (a fresh start).</summary>
+	/// <summary>The player loop: one call runs one frame. Reset unloads everything but PlayerPrefs (a fresh start).</summary>
 	public static class EngineLoop
 	{
 		internal class Routine
@@ -414,7 +414,6 @@ namespace UnityEngine
 			routines.Clear();
 			Time.time = Time.deltaTime = Time.smoothDeltaTime = 0;
 			Time.frameCount = 0;
-			PlayerPrefs.DeleteAll();
 			AudioSource.played.Clear();
 			PhotonNetwork.Reset();
 		}

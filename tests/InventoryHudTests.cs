@@ -7,7 +7,11 @@ public class InventoryHudTests
 {
 	readonly MatchScene s = MatchScene.Build();
 
-	public InventoryHudTests() => EngineLoop.RunFrame(1 / 30f);
+	public InventoryHudTests()
+	{
+		PlayerPrefs.DeleteAll();
+		EngineLoop.RunFrame(1 / 30f);
+	}
 
 	static bool Played(string clip) => AudioSource.played.Exists(p => p.clip.name == clip);
 	static string Json(string id) => JsonUtility.ToJson(Weapon.Describe(id));

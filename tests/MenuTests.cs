@@ -14,9 +14,10 @@ using Xunit;
 
 public class MenuTests
 {
-	// A fresh launch: the store's static controller is not set up yet.
+	// A fresh install: nothing saved, the store's static controller not set up yet.
 	static MenuScene Launch()
 	{
+		PlayerPrefs.DeleteAll();
 		typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		var m = MenuScene.Build();
 		EngineLoop.RunFrame(0.02f);
@@ -61,7 +62,7 @@ public class MenuTests
 		Assert.False(m.lootButton.activeSelf);
 		GameController.Save();
 		GameController.numCoins = 0;
-		GameController.Load();
+		MatchScene.Build(); // its MenuStart loads the saved game
 		Assert.Equal(100, GameController.numCoins);
 	}
 

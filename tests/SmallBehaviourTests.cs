@@ -73,6 +73,7 @@ public class SmallBehaviourTests
 	[Fact]
 	public void QualityDropsAfterFourSlowChecksInAMatchAndRisesAfterFourFastOnes()
 	{
+		PlayerPrefs.DeleteAll();
 		var s = MatchScene.Build();
 		Assert.Equal(2, PlayerPrefs.GetInt("qualitySetting"));
 		Assert.Equal(ShadowQuality.HardOnly, QualitySettings.shadows);

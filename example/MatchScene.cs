@@ -63,6 +63,7 @@ public class MatchScene
 
 		s.match = Scene.Add<MatchManager>("MatchManager", r);
 		s.match.gameType = type;
+		ArMatchManager.inArMode = GameController.arMode = type == GameType.AR;
 		s.menuStart = Scene.Add<MenuStart>("MenuStart", s.canvas);
 		s.menuStart.solosObj = Scene.UI("Solos", s.menuStart.transform);
 		s.menuStart.duosObj = Scene.UI("Duos", s.menuStart.transform);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The match scene's cameras, quality control, tutorial screen, dinosaur sounds and tools object.</summary>
+/// <summary>The match scene's cameras, quality control, tutorial screen, rideable dinosaur with its sounds and tools object.</summary>
 public class MatchWorld
 {
 	public Camera mainCamera, mapCamera;
@@ -40,7 +40,7 @@ public class MatchWorld
 			countdownText = Scene.Add<Text>("Countdown", tutorial.transform),
 		});
 
-		var raptor = Scene.Node("Raptor", root, typeof(DinoSounds));
+		var raptor = Scene.Node("Raptor", root, typeof(PhotonView), typeof(WorldDinosaur), typeof(DinoSounds));
 		raptor.transform.position = new Vector3(12, 0, 4);
 		world.raptor = raptor.GetComponent<DinoSounds>();
 		Scene.Wire(world.raptor, new

@@ -76,7 +76,9 @@ public class MenuScene
 
 		var box = Scene.UI("DailyPrize", r, typeof(Animator), typeof(DailyPrize));
 		box.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("Hidden")
-			.AddTransition("Hidden", "Available", "Shown").AddTransition("Shown", "Pressed", "Opened").AddTransition("Opened", "Reset", "Hidden");
+			.AddTransition("Hidden", "Available", "Shown").AddTransition("Shown", "Pressed", "Opened").AddTransition("Opened", "Reset", "Hidden")
+			.AddEvent("Shown", "PlayLandingSound").AddEvent("Opened", "PlayOpenSound").AddEvent("Opened", "GivePrize")
+			.AddEvent("Hidden", "PlayResetSound").AddEvent("Hidden", "PlayHideParticles", 0);
 		m.dailyPrize = box.GetComponent<DailyPrize>();
 		Scene.Wire(m.dailyPrize, new
 		{
@@ -106,13 +108,14 @@ public class MenuScene
 		m.rateUs = Scene.Add<RateUsPrompt>("RateUs", r);
 		Scene.Wire(m.rateUs, new
 		{
-			appStoreLinkAnd = "market://details?id=com.wiz.dinosroyale", appStoreLinkIos = "itms-apps://itunes.apple.com/app/dinosroyale",
-			appStoreLinkAmazon = "amzn://apps/android?p=com.wiz.dinosroyale", prompt = Go("Prompt", m.rateUs.transform, false),
+			appStoreLinkAnd = "market://details?id=com.example.game", appStoreLinkIos = "itms-apps://itunes.apple.com/app/id0000000000",
+			appStoreLinkAmazon = "amzn://apps/android?p=com.example.game", prompt = Go("Prompt", m.rateUs.transform, false),
 		});
 
 		m.promo = Scene.UI("PromoButton", r, typeof(Animation), typeof(PromoButton)).GetComponent<PromoButton>();
 		m.promo.objectToTexture = Scene.Node("Icon", m.promo.transform, typeof(MeshRenderer));
 		m.promo.widget = Go("Widget", m.promo.transform);
+		Scene.Wire(ads, new { promoButton = m.promo });
 
 		m.wheel = Scene.Add<CharacterWheel>("CharacterWheel", r);
 		Scene.Wire(m.wheel, new

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
 
-// Ads through the ad service; noAds (0 or 1) is kept under PlayerPrefs "noAds".
+// Ads through the ad service; noAds (0 or 1) is kept under PlayerPrefs "noAds". The menu's start presents the cross-promo.
 public class AdController : MonoBehaviour
 {
 	public enum RewardID { PRIZE_BOX }
@@ -10,11 +10,17 @@ public class AdController : MonoBehaviour
 	static AdController _instance;
 	const string rewardedPlacement = "rewardedVideo";
 	[SerializeField] private DailyPrize dailyPrize;
+	[SerializeField] private PromoButton promoButton;
 
 	void Awake()
 	{
 		_instance = this;
 		noAds = PlayerPrefs.GetInt("noAds", 0);
+	}
+
+	void Start()
+	{
+		promoButton.Present();
 	}
 
 	public static AdController Instance() { return _instance; }

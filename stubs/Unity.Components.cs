@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -82,15 +83,26 @@ namespace UnityEngine
 		public bool Play() => isPlaying = true;
 	}
 
-	/// <summary>States and the triggers that move between them (a stand-in for an animator controller asset).</summary>
+	/// <summary>States, the triggers that move between them and the events of their animations (a stand-in for an animator controller asset).</summary>
 	public class RuntimeAnimatorController : Object
 	{
 		internal readonly string defaultState;
 		internal readonly List<string[]> transitions = new List<string[]>();
+		internal readonly List<(string state, string method, object argument)> events = new List<(string, string, object)>();
 		public RuntimeAnimatorController(string defaultState) { this.defaultState = defaultState; }
 		public RuntimeAnimatorController AddTransition(string from, string trigger, string to)
 		{
 			transitions.Add(new[] { from, trigger, to });
+			return this;
+		}
+
+		/// <summary>
+		/// An animation event: when the state is entered, the method is called, with the argument if one is
+		/// given, on the components of the Animator's object (as SendMessage does).
+		/// </summary>
+		public RuntimeAnimatorController AddEvent(string state, string method, object argument = null)
+		{
+			events.Add((state, method, argument));
 			return this;
 		}
 	}
@@ -121,6 +133,22 @@ namespace UnityEngine
 				{
 					triggers.Remove(t[1]);
 					state = t[2];
+					SendEvents(state);
+				}
+			}
+		}
+
+		void SendEvents(string entered)
+		{
+			foreach (var e in runtimeAnimatorController.events)
+			{
+				if (e.state != entered)
+				{
+					continue;
+				}
+				foreach (var c in gameObject.GetComponents<MonoBehaviour>())
+				{
+					c.GetType().GetMethod(e.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(c, e.argument == null ? null : new[] { e.argument });
 				}
 			}
 		}

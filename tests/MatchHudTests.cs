@@ -233,7 +233,7 @@ public class MatchHudTests
 	public void TheDinoButtonMountsThePromptedDinosaurAndDismounts()
 	{
 		Build();
-		var dino = Scene.Node("Raptor", s.root.transform, typeof(PhotonView), typeof(WorldDinosaur)).GetComponent<WorldDinosaur>();
+		var dino = s.world.raptor.GetComponent<WorldDinosaur>();
 		var button = s.Get<Animator>("dinoButtonAnimator");
 		s.ui.SetDinoPrompt(dino);
 		Assert.Equal(1, button.GetInteger("state"));
@@ -296,9 +296,8 @@ public class MatchHudTests
 		Assert.NotEqual(Vector3.zero, s.cameraRig.localPosition);
 		EngineLoop.Run(0.5f);
 		Assert.Equal(Vector3.zero, s.cameraRig.localPosition);
-		GameController.arMode = true;
+		Build(GameType.AR);
 		s.ui.ShakeCamera(1, 0.5f);
-		GameController.arMode = false;
 		EngineLoop.RunFrame(1 / 30f);
 		Assert.Equal(Vector3.zero, s.cameraRig.localPosition);
 

@@ -73,7 +73,8 @@ public class MenuTests
 		Assert.True(InState(m.dailyPrize, "Shown"));
 		Assert.Contains("Ad watched: rewardedVideo", Log(m.dailyPrize.PressedButton));
 		Assert.True(InState(m.dailyPrize, "Opened"));
-		m.dailyPrize.GivePrize(); // the opening animation's event
+		EngineLoop.Run(1.4f);
+		Assert.True(InState(m.dailyPrize, "Opened")); // until 1.5 s after the prize
 		EngineLoop.Run(6);
 		Assert.InRange(GameController.numGems, 15, 34);
 		Assert.Equal(GameController.numGems.ToString(), Txt(m.currency, "Canvas/Gems"));
@@ -89,6 +90,8 @@ public class MenuTests
 		Assert.True(Obj(m.dailyPrize, "IconNoAds").activeSelf && !Obj(m.dailyPrize, "IconAds").activeSelf);
 		Assert.DoesNotContain("Ad watched", Log(m.dailyPrize.PressedButton));
 		Assert.True(InState(m.dailyPrize, "Opened"));
+		EngineLoop.Run(6);
+		Assert.InRange(GameController.numGems, 15, 34);
 	}
 
 	[Fact]
@@ -152,7 +155,7 @@ public class MenuTests
 			if (!prompt.activeSelf) continue;
 			asked.Add(launch);
 			if (launch < 13) p.PressedNo();
-			else Assert.Contains("OpenURL: market://details?id=com.wiz.dinosroyale", Log(p.PressedYes));
+			else Assert.Contains("OpenURL: market://details?id=com.example.game", Log(p.PressedYes));
 			Assert.False(prompt.activeSelf);
 		}
 		Assert.Equal(new[] { 3, 8, 13 }, asked);
@@ -193,14 +196,12 @@ public class MenuTests
 		return server;
 	}
 
-	// The second session's menu presents the promo with the icon at iconPath.
+	// A later session's menu presents the promo, with the icon at iconPath, at its start.
 	static MenuScene Promo(string url, string iconPath, float dt = 0.005f)
 	{
-		var m = Launch();
-		PlayerPrefs.SetInt("numSessions", 1);
+		var m = MenuScene.Build();
 		m.promo.textureQueryUrl = url + iconPath;
 		m.promo.destinationQueryUrl_and = url + "url.txt";
-		m.promo.Present();
 		for (int i = 0; i < 300 && m.promo != null && !m.promo.widget.activeSelf; i++)
 		{
 			Thread.Sleep(5);
@@ -213,6 +214,7 @@ public class MenuTests
 	public void CrossPromoShowsTheFetchedIconAndOpensTheLinkOnceAFailedFetchOrKillRemovesIt()
 	{
 		using var server = Serve(out string url);
+		Assert.True(Launch().promo == null); // the first session removes it, the second presents it
 		var m = Promo(url, "icon.png");
 		Assert.True(m.promo.widget.activeSelf && m.promo.GetComponent<Animation>().isPlaying);
 		var icon = m.promo.objectToTexture.GetComponent<Renderer>();
@@ -222,6 +224,7 @@ public class MenuTests
 		Assert.Equal(1, PlayerPrefs.GetInt("promoPressed"));
 
 		Assert.True(Promo(url, "missing.png").promo == null);
+		PlayerPrefs.SetInt("promoPressed", 0);
 		m = Promo(url, "icon.png");
 		m.promo.OnKill();
 		Assert.True(m.promo == null);
@@ -232,25 +235,15 @@ public class MenuTests
 	public void CrossPromoIsRemovedWhenSlowOrInTheFirstSessionOrWithoutAdsOrOnceClicked()
 	{
 		using var server = Serve(out string url);
+		Assert.True(Launch().promo == null);
 		Assert.True(Promo(url, "slow.png", 0.05f).promo == null);
-		var m = Launch();
-		m.promo.Present();
-		Assert.True(m.promo == null);
-		m = Launch();
-		PlayerPrefs.SetInt("numSessions", 1);
 		PlayerPrefs.SetInt("noAds", 1);
-		m.promo.Present();
-		Assert.True(m.promo == null);
+		Assert.True(Promo(url, "icon.png").promo == null);
 
-		m = Launch();
+		PlayerPrefs.SetInt("noAds", 0);
 		PlayerPrefs.SetString("promoLink", "https://store.example/other-game");
 		PlayerPrefs.SetInt("promoPressed", 1);
-		PlayerPrefs.SetInt("numSessions", 1);
-		m.promo.textureQueryUrl = url + "icon.png";
-		m.promo.destinationQueryUrl_and = url + "url.txt";
-		m.promo.Present();
-		for (int i = 0; i < 300 && m.promo != null; i++) { Thread.Sleep(5); EngineLoop.RunFrame(0.005f); }
-		Assert.True(m.promo == null);
+		Assert.True(Promo(url, "icon.png").promo == null);
 	}
 
 	[Fact]

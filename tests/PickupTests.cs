@@ -194,14 +194,10 @@ public class PickupTests
 	[Fact]
 	public void InArModeTheVisualIsBuiltAtOnceWithBoundsThatAreNeverCulled()
 	{
-		ArMatchManager.inArMode = true;
-		try
-		{
-			var gun = WeaponPickup.CreateRandom(Rarity.COMMON, Weapon.Type.LIGHT);
-			var model = gun.GetComponentInChildren<Weapon>();
-			Assert.NotNull(model);
-			Assert.True(model.GetComponent<Renderer>().bounds.extents.x > 1000);
-		}
-		finally { ArMatchManager.inArMode = false; }
+		MatchScene.Build(GameType.AR);
+		var gun = WeaponPickup.CreateRandom(Rarity.COMMON, Weapon.Type.LIGHT);
+		var model = gun.GetComponentInChildren<Weapon>();
+		Assert.NotNull(model);
+		Assert.True(model.GetComponent<Renderer>().bounds.extents.x > 1000);
 	}
 }

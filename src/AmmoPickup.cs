@@ -1,9 +1,8 @@
 using UnityEngine;
 
-/// <summary>A pickup of one ammo type: the master gives its amount to the picker by the player's GiveAmmo.</summary>
+/// <summary>A pickup of one ammo type.</summary>
 public class AmmoPickup : WorldPickup
 {
-	static readonly int[] amounts = { 0, 18, 8, 5 };
 	public Weapon.Type ammoType;
 
 	// hidden: it waits out of sight (in a crate) until it is dropped.
@@ -14,7 +13,6 @@ public class AmmoPickup : WorldPickup
 		{
 			pickup.photonView.RPC("SetUp", PhotonTargets.All, (int)ammoType);
 			pickup.isHidden = hidden;
-			if (hidden) pickup.Hide();
 		}
 		return pickup;
 	}
@@ -31,18 +29,5 @@ public class AmmoPickup : WorldPickup
 	public override void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
 	{
 		if (photonView.isMine && isSetUp) photonView.RPC("SetUp", newPlayer, (int)ammoType);
-	}
-
-	public override void DoPickup(int pickerId) => photonView.RPC("PickUp", PhotonTargets.MasterClient, pickerId);
-
-	[PunRPC]
-	void PickUp(int pickerId)
-	{
-		PhotonView picker = PhotonView.Find(pickerId);
-		if (!PhotonNetwork.isMasterClient || (isHidden && crateId == -1) || picker == null) return;
-		picker.RPC("GiveAmmo", PhotonTargets.All, (int)ammoType, amounts[(int)ammoType], transform.position, photonView.viewID);
-		isHidden = true;
-		Hide();
-		Uncrate();
 	}
 }

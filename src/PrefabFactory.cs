@@ -39,7 +39,11 @@ public class PrefabFactory
 	public string GetWeaponDescriptor(Rarity rarity) => WeaponJson(RandomId(catalogue.weapons, rarity, -1, true, true));
 	public string GetWeaponDescriptor(Rarity rarity, Weapon.Type type) => WeaponJson(RandomId(catalogue.weapons, rarity, (int)type, true, true));
 	public string RandomLightPrefabId() => RandomId(catalogue.weapons, Rarity.COUNT, (int)Weapon.Type.LIGHT, true, true);
-	public string GetClothingDescriptor(string prefabId) => JsonUtility.ToJson(Clothing.Describe(prefabId));
+
+	public string GetClothingDescriptor(string prefabId)
+	{
+		return prefabId == null ? null : JsonUtility.ToJson(Clothing.Describe(prefabId));
+	}
 
 	// anyRarity: any rarity of the type when the catalogue has none of this one; combos: sets of parts allowed.
 	public string RandomArmorPrefabId(Rarity rarity, Clothing.Type type, bool anyRarity, bool combos) =>

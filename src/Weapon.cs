@@ -29,7 +29,7 @@ public class Weapon : MonoBehaviour
 
 	public static Weapon CreateFromDescriptor(WeaponDescriptor d)
 	{
-		if (WeaponDescriptor.IsNullOrEmpty(d)) return null;
+		if (WeaponDescriptor.IsNullOrEmpty(d) || PrefabFactory.Instance.WeaponItem(d.baseId) == null) return null;
 		Weapon w = PrefabFactory.Instance.CreateWeaponPrefab(d.baseId).GetComponent<Weapon>();
 		w.descriptor = d;
 		return w;

@@ -7,13 +7,29 @@ using UnityEngine.Rendering;
 /// </summary>
 public class WorldPickup : Photon.PunBehaviour
 {
-	protected bool isHidden;
+	bool hidden;
 	protected bool isSetUp;
 	protected bool hasVisual;
 	protected bool isVisible;
 	public int crateId = -1;
 	protected Quaternion sceneOrientation;
 	Vector3 scenePosition;
+
+	/// <summary>
+	/// Whether the pickup is out of the world: setting it turns its renderers and colliders off or on.
+	/// </summary>
+	protected bool isHidden
+	{
+		get
+		{
+			return hidden;
+		}
+		set
+		{
+			hidden = value;
+			SetShown(!value);
+		}
+	}
 
 	void Awake()
 	{
@@ -79,7 +95,5 @@ public class WorldPickup : Photon.PunBehaviour
 		transform.position = scenePosition = position;
 		transform.rotation = sceneOrientation = orientation;
 		this.isHidden = isHidden;
-		if (isHidden) Hide();
-		else Show();
 	}
 }

@@ -14,12 +14,19 @@ public class PickupTests
 	static int[] SentTo(PhotonPlayer p, string method) =>
 		PhotonNetwork.sentToOthers.Where(r => r.target == p && r.method == method).Select(r => r.viewID).ToArray();
 
+	void Off(Component p)
+	{
+		Assert.DoesNotContain(p.GetComponentsInChildren<Renderer>(), r => r.enabled);
+		Assert.DoesNotContain(p.GetComponentsInChildren<Collider>(), c => c.enabled);
+	}
+
 	[Fact]
 	public void WeaponPickupsAreSetUpRegisteredBuiltWhenSeenAndPickedUp()
 	{
 		var made = new[] { WeaponPickup.CreateFromDescriptor(Weapon.Describe("shotgun")), WeaponPickup.CreateRandom(),
 			WeaponPickup.CreateRandom(Rarity.RARE), WeaponPickup.CreateRandom(Rarity.UNCOMMON, Weapon.Type.HEAVY),
-			WeaponPickup.CreateRandomForArMode(Rarity.COMMON), WeaponPickup.CreateLight() };
+			WeaponPickup.CreateRandomForArMode(Rarity.COMMON), WeaponPickup.CreateLight(),
+			WeaponPickup.CreateFromDescriptor(new Weapon.WeaponDescriptor { baseId = "none" }) };
 		var fists = WeaponPickup.CreateDefault();
 		foreach (var p in made.Append(fists)) Assert.Equal(p.photonView.viewID, p.gunDescriptor.worldCounterpartId);
 		Assert.Equal(made, Arena.Current().gunPickups);
@@ -30,11 +37,12 @@ public class PickupTests
 		var ar = made[4].gunDescriptor;
 		Assert.Equal(ar.type == Weapon.Type.MELEE ? Rarity.RARE : Rarity.COMMON, ar.rarity);
 		Assert.Equal(Weapon.Type.LIGHT, made[5].GetGunType());
+		Off(fists);
 
 		var gun = made[0];
 		gun.Drop(unseen, Quaternion.identity);
 		Frame();
-		Assert.Null(gun.GetComponentInChildren<Weapon>());
+		Assert.Null(gun.GetComponentInChildren<Weapon>() ?? made[6].GetComponentInChildren<Weapon>());
 		gun.Drop(seen, Quaternion.identity);
 		Frame();
 		var model = gun.GetComponentInChildren<Weapon>();
@@ -52,6 +60,7 @@ public class PickupTests
 
 		gun.DoPickup(Me);
 		Assert.Equal("rifle", s.player.guns[Weapon.Type.HEAVY].baseId);
+		Off(gun);
 		s.player.guns.Clear();
 		gun.DoPickup(Me); // hidden now and in no crate: nothing
 		Assert.Empty(s.player.guns);
@@ -78,6 +87,8 @@ public class PickupTests
 
 		mask.DoPickup(Me);
 		Assert.Equal(Rarity.RARE, s.player.clothing[Clothing.Type.MASK].rarity);
+		Off(mask);
+		Assert.Null(ClothingPickup.CreateRandom(Rarity.COMMON, Clothing.Type.SHIRT).descriptor);
 		Scene.Begin("Client");
 		Assert.Null(ClothingPickup.CreateRandom());
 	}
@@ -124,6 +135,7 @@ public class PickupTests
 	{
 		var crate = CratePickup.Create();
 		Frame();
+		Off(crate);
 		Assert.Contains(crate, Arena.Current().cratePickups);
 		var knife = WeaponPickup.CreateFromDescriptor(Weapon.Describe("machete"));
 		var smg = WeaponPickup.CreateFromDescriptor(Weapon.Describe("smg"));
@@ -157,25 +169,11 @@ public class PickupTests
 		Assert.Null(s.Get<WeaponSlot>("smgSlot").currentComparisonPickup);
 
 		crate.Drop(seen, Quaternion.identity, true);
-		Assert.All(ammo, a => Assert.False(a.GetComponent<Renderer>().enabled));
+		Assert.All(ammo, Off);
 		crate.Drop(seen, Quaternion.identity);
 		Assert.All(ammo, a => Assert.True(a.GetComponent<Renderer>().enabled && a.transform.position == seen));
 		Scene.Begin("Client");
 		Assert.Null(CratePickup.Create());
-	}
-
-	[Fact]
-	public void AnAmmoPickupGivesItsTypeOnceAndNotWhileHiddenOutsideACrate()
-	{
-		Equip("shotgun");
-		var hidden = AmmoPickup.Create(Weapon.Type.MEDIUM, true);
-		hidden.DoPickup(Me);
-		Assert.Equal(0, s.player.ammo[2]);
-		var box = AmmoPickup.Create(Weapon.Type.MEDIUM, false);
-		box.DoPickup(Me);
-		box.DoPickup(Me);
-		Assert.Equal(8, s.player.ammo[2]);
-		Assert.False(box.GetComponent<Collider>().enabled);
 	}
 
 	[Fact]

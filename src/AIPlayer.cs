@@ -1,4 +1,6 @@
-/// <summary>A bot player, run by the master client.</summary>
+/// <summary>
+/// A bot player, run by the master client.
+/// </summary>
 public class AIPlayer : NetworkedPlayer
 {
 	public bool spectated;

@@ -23,7 +23,10 @@ public class AdController : MonoBehaviour
 		promoButton.Present();
 	}
 
-	public static AdController Instance() { return _instance; }
+	public static AdController Instance()
+	{
+		return _instance;
+	}
 
 	// The reward comes only for a video watched to the end.
 	public void ShowRewardedVideoAd(RewardID id)

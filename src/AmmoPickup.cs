@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>A pickup of one ammo type.</summary>
+/// <summary>
+/// A pickup of one ammo type.
+/// </summary>
 public class AmmoPickup : WorldPickup
 {
 	public Weapon.Type ammoType;

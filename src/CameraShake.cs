@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>Shakes the camera for a while, then puts it back where it was.</summary>
+/// <summary>
+/// Shakes the camera for a while, then puts it back where it was.
+/// </summary>
 public class CameraShake : MonoBehaviour
 {
 	[SerializeField] private Transform target;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>The model of a clothing item, made by PrefabFactory and pooled. A worn item (combo) has one or more parts.</summary>
+/// <summary>
+/// The model of a clothing item, made by PrefabFactory and pooled. A worn item (combo) has one or more parts.
+/// </summary>
 public class Clothing : MonoBehaviour
 {
 	public enum Type { SHIRT, HEAD_ARMOR, MASK, BODY_ARMOR, LEG_ARMOR, SHOES, BACKPACK, COUNT }
@@ -21,7 +23,10 @@ public class Clothing : MonoBehaviour
 		public float speedStat;
 		public ClothingDescriptor[] clothingParts;
 
-		public static bool IsNullOrEmpty(ClothingComboDescriptor d) => d == null || d.clothingParts == null || d.clothingParts.Length == 0;
+		public static bool IsNullOrEmpty(ClothingComboDescriptor d)
+		{
+			return d == null || d.clothingParts == null || d.clothingParts.Length == 0;
+		}
 	}
 
 	static readonly string[] typeNames = { "Shirt", "Helmet", "Mask", "Body Armor", "Leg Armor", "Shoes", "Backpack" };
@@ -31,8 +36,10 @@ public class Clothing : MonoBehaviour
 	[HideInInspector] public string prefabId;
 
 	// An armour type (HEAD_ARMOR to SHOES), or BACKPACK as well when withBackpack.
-	public static Type RandomArmorType(bool withBackpack) =>
-		(Type)Random.Range((int)Type.HEAD_ARMOR, withBackpack ? (int)Type.COUNT : (int)Type.BACKPACK);
+	public static Type RandomArmorType(bool withBackpack)
+	{
+		return (Type)Random.Range((int)Type.HEAD_ARMOR, withBackpack ? (int)Type.COUNT : (int)Type.BACKPACK);
+	}
 
 	public static GameObject CreateWorldModelFromDescriptor(ClothingComboDescriptor d)
 	{
@@ -42,7 +49,10 @@ public class Clothing : MonoBehaviour
 		return model;
 	}
 
-	public static string ClothingTypeToString(Type t) => typeNames[(int)t];
+	public static string ClothingTypeToString(Type t)
+	{
+		return typeNames[(int)t];
+	}
 
 	// The catalogue entry's base stats, raised by its rarity; its parts, or the item itself.
 	public static ClothingComboDescriptor Describe(string id)
@@ -55,6 +65,13 @@ public class Clothing : MonoBehaviour
 		};
 	}
 
-	public void Generate() => comboDescriptor = Describe(prefabId);
-	public void Recycle() => ObjectPoolManager.DestroyPooled(gameObject);
+	public void Generate()
+	{
+		comboDescriptor = Describe(prefabId);
+	}
+
+	public void Recycle()
+	{
+		ObjectPoolManager.DestroyPooled(gameObject);
+	}
 }

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The kill feed: the latest deaths, one a line, each shown for a few seconds.</summary>
+/// <summary>
+/// The kill feed: the latest deaths, one a line, each shown for a few seconds.
+/// </summary>
 public class DeathMessageQueue : MonoBehaviour
 {
 	[SerializeField] private Text text;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>Screen-edge markers pointing at living teammates, in their colours (none for the local player).</summary>
+/// <summary>
+/// Screen-edge markers pointing at living teammates, in their colours (none for the local player).
+/// </summary>
 public class EdgeMarkerController : MonoBehaviour
 {
 	public static EdgeMarkerController Instance;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>The camera rig: it follows the player it is given, from an offset.</summary>
+/// <summary>
+/// The camera rig: it follows the player it is given, from an offset.
+/// </summary>
 public class FollowPlayer : MonoBehaviour
 {
 	static FollowPlayer instance;

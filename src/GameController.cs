@@ -9,9 +9,15 @@ public class GameController
 	public static int matchesRun;
 	public static bool arMode;
 
-	public static void GetCoins(int amount) { numCoins += amount; }
+	public static void GetCoins(int amount)
+	{
+		numCoins += amount;
+	}
 
-	public static void GetGems(int amount) { numGems += amount; }
+	public static void GetGems(int amount)
+	{
+		numGems += amount;
+	}
 
 	public static void Save()
 	{

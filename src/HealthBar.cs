@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The bar over a player; a teammate's also shows its number in its colour.</summary>
+/// <summary>
+/// The bar over a player; a teammate's also shows its number in its colour.
+/// </summary>
 public class HealthBar : MonoBehaviour
 {
 	[SerializeField] private Text numberText;

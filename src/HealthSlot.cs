@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The HUD slot of the health packs carried, and of a health pickup near the player.</summary>
+/// <summary>
+/// The HUD slot of the health packs carried, and of a health pickup near the player.
+/// </summary>
 public class HealthSlot : MonoBehaviour
 {
 	[SerializeField] private Text countText;

@@ -9,7 +9,9 @@ public class Localizer
 {
 	static Dictionary<string, string> strings;
 
-	/// <summary>upperCase gives the text in capitals, as the HUD's labels show it.</summary>
+	/// <summary>
+	/// upperCase gives the text in capitals, as the HUD's labels show it.
+	/// </summary>
 	public static string String(string key, bool upperCase = false, params string[] replacements)
 	{
 		if (strings == null)

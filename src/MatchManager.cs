@@ -31,7 +31,9 @@ public class MatchManager : MonoBehaviour
 		return instance;
 	}
 
-	/// <summary>True while a match is running.</summary>
+	/// <summary>
+	/// True while a match is running.
+	/// </summary>
 	public static bool InGame()
 	{
 		return instance != null && instance.started && !instance.ended;
@@ -148,7 +150,9 @@ public class MatchManager : MonoBehaviour
 		return ended;
 	}
 
-	/// <summary>Ends the match and leaves the room, once.</summary>
+	/// <summary>
+	/// Ends the match and leaves the room, once.
+	/// </summary>
 	public void EndMatch()
 	{
 		if (ended) return;

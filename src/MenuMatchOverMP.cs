@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The match-over screen (hidden until shown): the place reached out of the total, and playing again.</summary>
+/// <summary>
+/// The match-over screen (hidden until shown): the place reached out of the total, and playing again.
+/// </summary>
 public class MenuMatchOverMP : MonoBehaviour
 {
 	static MenuMatchOverMP instance;

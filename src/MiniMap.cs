@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The minimap's teammate dots: each in its mate's colour, placed by the mate's x and z, gone once dead.</summary>
+/// <summary>
+/// The minimap's teammate dots: each in its mate's colour, placed by the mate's x and z, gone once dead.
+/// </summary>
 public class MiniMap : MonoBehaviour
 {
 	static MiniMap instance;

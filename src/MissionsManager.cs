@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>Mission progress: how many items the player has equipped for each goal and rarity, kept in PlayerPrefs.</summary>
+/// <summary>
+/// Mission progress: how many items the player has equipped for each goal and rarity, kept in PlayerPrefs.
+/// </summary>
 public class MissionsManager
 {
 	static readonly MissionsManager instance = new MissionsManager();

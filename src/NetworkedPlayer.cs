@@ -29,7 +29,9 @@ public class NetworkedPlayer : Photon.MonoBehaviour
 		return player != null;
 	}
 
-	/// <summary>The player the camera and HUD watch (the local one, or a spectated mate).</summary>
+	/// <summary>
+	/// The player the camera and HUD watch (the local one, or a spectated mate).
+	/// </summary>
 	public static void SetObserver(NetworkedPlayer player)
 	{
 		observer = player;
@@ -75,7 +77,9 @@ public class NetworkedPlayer : Photon.MonoBehaviour
 		UIManager.Instance().SetClothingComparison(type, nearClothing.FindLast(c => c != null && c.GetClothingType() == type));
 	}
 
-	/// <summary>Asks the crate's master for each ammo type of a carried gun that is not full.</summary>
+	/// <summary>
+	/// Asks the crate's master for each ammo type of a carried gun that is not full.
+	/// </summary>
 	public void TryGetAmmo(CratePickup crate)
 	{
 		for (var t = Weapon.Type.LIGHT; t <= Weapon.Type.HEAVY; t++)
@@ -100,7 +104,9 @@ public class NetworkedPlayer : Photon.MonoBehaviour
 		UIManager.Instance().UpdateAmmo(t, ammo[(int)t], ammoCapacity[(int)t], Bonus(t));
 	}
 
-	/// <summary>Ammo from a crate (pickupId -1) or an ammo pickup; refused without its gun or when full.</summary>
+	/// <summary>
+	/// Ammo from a crate (pickupId -1); refused without its gun or when full.
+	/// </summary>
 	[PunRPC]
 	public void GiveAmmo(int ammoType, int amount, Vector3 position, int pickupId)
 	{
@@ -168,7 +174,9 @@ public class NetworkedPlayer : Photon.MonoBehaviour
 		if (currentDino != null) DoDinoDismount();
 	}
 
-	/// <summary>Dismounting is local: the rider steps off beside the dinosaur.</summary>
+	/// <summary>
+	/// Dismounting is local: the rider steps off beside the dinosaur.
+	/// </summary>
 	public void DoDinoDismount()
 	{
 		transform.SetParent(currentDino.transform.parent);

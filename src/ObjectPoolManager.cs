@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Reuses objects instead of instantiating them anew: returned ones wait inactive, by prefab name.</summary>
+/// <summary>
+/// Reuses objects instead of instantiating them anew: returned ones wait inactive, by prefab name.
+/// </summary>
 public static class ObjectPoolManager
 {
 	static readonly Dictionary<string, Stack<GameObject>> idle = new Dictionary<string, Stack<GameObject>>();

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>An object with a detailed and a low-quality look; QualityControl picks which one shows.</summary>
+/// <summary>
+/// An object with a detailed and a low-quality look; QualityControl picks which one shows.
+/// </summary>
 public class PerformanceCutoffObject : MonoBehaviour
 {
 	public static bool useLowQualityObjects;

@@ -17,7 +17,13 @@ public class PrefabFactory
 		public float damage, rate, armor, speed;
 		public string[] parts; // a set of other items (a combo): it has no model of its own
 
-		public float RarityScale => 1 + .25f * (int)rarity;
+		public float RarityScale
+		{
+			get
+			{
+				return 1 + .25f * (int)rarity;
+			}
+		}
 	}
 
 	[Serializable]
@@ -32,13 +38,38 @@ public class PrefabFactory
 	readonly Material itemMaterial = new Material("Items");
 	readonly Sprite blank = new Sprite();
 
-	public string DefaultWeaponId => catalogue.defaultWeapon;
-	public Item WeaponItem(string id) => Array.Find(catalogue.weapons, e => e.id == id);
-	public Item ClothingItem(string id) => Array.Find(catalogue.clothing, e => e.id == id);
+	public string DefaultWeaponId
+	{
+		get
+		{
+			return catalogue.defaultWeapon;
+		}
+	}
 
-	public string GetWeaponDescriptor(Rarity rarity) => WeaponJson(RandomId(catalogue.weapons, rarity, -1, true, true));
-	public string GetWeaponDescriptor(Rarity rarity, Weapon.Type type) => WeaponJson(RandomId(catalogue.weapons, rarity, (int)type, true, true));
-	public string RandomLightPrefabId() => RandomId(catalogue.weapons, Rarity.COUNT, (int)Weapon.Type.LIGHT, true, true);
+	public Item WeaponItem(string id)
+	{
+		return Array.Find(catalogue.weapons, e => e.id == id);
+	}
+
+	public Item ClothingItem(string id)
+	{
+		return Array.Find(catalogue.clothing, e => e.id == id);
+	}
+
+	public string GetWeaponDescriptor(Rarity rarity)
+	{
+		return WeaponJson(RandomId(catalogue.weapons, rarity, -1, true, true));
+	}
+
+	public string GetWeaponDescriptor(Rarity rarity, Weapon.Type type)
+	{
+		return WeaponJson(RandomId(catalogue.weapons, rarity, (int)type, true, true));
+	}
+
+	public string RandomLightPrefabId()
+	{
+		return RandomId(catalogue.weapons, Rarity.COUNT, (int)Weapon.Type.LIGHT, true, true);
+	}
 
 	public string GetClothingDescriptor(string prefabId)
 	{
@@ -46,10 +77,15 @@ public class PrefabFactory
 	}
 
 	// anyRarity: any rarity of the type when the catalogue has none of this one; combos: sets of parts allowed.
-	public string RandomArmorPrefabId(Rarity rarity, Clothing.Type type, bool anyRarity, bool combos) =>
-		RandomId(catalogue.clothing, rarity, (int)type, anyRarity, combos);
+	public string RandomArmorPrefabId(Rarity rarity, Clothing.Type type, bool anyRarity, bool combos)
+	{
+		return RandomId(catalogue.clothing, rarity, (int)type, anyRarity, combos);
+	}
 
-	string WeaponJson(string id) => id == null ? null : JsonUtility.ToJson(Weapon.Describe(id));
+	string WeaponJson(string id)
+	{
+		return id == null ? null : JsonUtility.ToJson(Weapon.Describe(id));
+	}
 
 	// Rarity.COUNT and type -1 stand for any. The default weapon never drops.
 	string RandomId(Item[] items, Rarity rarity, int type, bool anyRarity, bool combos)
@@ -76,8 +112,14 @@ public class PrefabFactory
 		return c.gameObject;
 	}
 
-	GameObject Create(Item e) => ObjectPoolManager.CreatePooled(Resources.Load<GameObject>("Prefabs/" + e.model), Vector3.zero, Quaternion.identity);
+	GameObject Create(Item e)
+	{
+		return ObjectPoolManager.CreatePooled(Resources.Load<GameObject>("Prefabs/" + e.model), Vector3.zero, Quaternion.identity);
+	}
 
 	// Every item draws with the one shared (atlas) material, whatever it had.
-	public Material ItemMaterial(Material source) => itemMaterial;
+	public Material ItemMaterial(Material source)
+	{
+		return itemMaterial;
+	}
 }

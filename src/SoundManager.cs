@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Plays the game's sounds: 2D effects, effects at a place, and the menu music.</summary>
+/// <summary>
+/// Plays the game's sounds: 2D effects, effects at a place, and the menu music.
+/// </summary>
 public class SoundManager
 {
 	public static AudioSource effects, music;
@@ -37,7 +39,9 @@ public class SoundManager
 		AudioSource.PlayClipAtPoint(Clip(sound), position, volume);
 	}
 
-	/// <summary>Starts the menu music; restart plays it from the top even when it is already on.</summary>
+	/// <summary>
+	/// Starts the menu music; restart plays it from the top even when it is already on.
+	/// </summary>
 	public static void PlayMenuSoundStatic(bool restart)
 	{
 		Ready();

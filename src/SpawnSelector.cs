@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The spawn map: the local player's marker and one marker for each teammate's chosen spawn.</summary>
+/// <summary>
+/// The spawn map: the local player's marker and one marker for each teammate's chosen spawn.
+/// </summary>
 public class SpawnSelector : MonoBehaviour
 {
 	public static SpawnSelector Instance;

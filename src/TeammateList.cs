@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The HUD list of teammates: a row each, its icon in the mate's colour, the name dimmed once dead.</summary>
+/// <summary>
+/// The HUD list of teammates: a row each, its icon in the mate's colour, the name dimmed once dead.
+/// </summary>
 public class TeammateList : MonoBehaviour
 {
 	public static TeammateList Instance;

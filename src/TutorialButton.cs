@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>A button of the tutorial screen that counts as pressed while a finger holds it.</summary>
+/// <summary>
+/// A button of the tutorial screen that counts as pressed while a finger holds it.
+/// </summary>
 public class TutorialButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
 	public bool isPressed;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>Runs the tutorial match; Current() is null in a normal match.</summary>
+/// <summary>
+/// Runs the tutorial match; Current() is null in a normal match.
+/// </summary>
 public class TutorialManager : MonoBehaviour
 {
 	static TutorialManager current;
@@ -15,7 +17,9 @@ public class TutorialManager : MonoBehaviour
 		current = this;
 	}
 
-	/// <summary>Ends the tutorial match; completed (not merely quit) is remembered.</summary>
+	/// <summary>
+	/// Ends the tutorial match; completed (not merely quit) is remembered.
+	/// </summary>
 	public void QuitTutorial(bool completed)
 	{
 		if (completed) PlayerPrefs.SetInt("tutorialComplete", 1);

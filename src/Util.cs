@@ -4,7 +4,9 @@ using UnityEngine;
 
 public class Util
 {
-	/// <summary>Picks one of the choices, each with a chance in proportion to its weight.</summary>
+	/// <summary>
+	/// Picks one of the choices, each with a chance in proportion to its weight.
+	/// </summary>
 	public static T WeightedChoice<T>(float[] weights, T[] choices)
 	{
 		float total = 0;
@@ -24,7 +26,9 @@ public class Util
 		return choices[choices.Length - 1];
 	}
 
-	/// <summary>A wait of a random length between the two bounds, in either order.</summary>
+	/// <summary>
+	/// A wait of a random length between the two bounds, in either order.
+	/// </summary>
 	public static object WaitForSeconds(float min, float max)
 	{
 		return new WaitForSeconds(UnityEngine.Random.Range(min, max));
@@ -32,7 +36,9 @@ public class Util
 
 	const float wwwTimeout = 10f;
 
-	/// <summary>Waits for the download; success when it finished without an error, failure on an error or after the time-out.</summary>
+	/// <summary>
+	/// Waits for the download; success when it finished without an error, failure on an error or after the time-out.
+	/// </summary>
 	public static IEnumerator WWWTimeout(WWW www, Action onSuccess, Action onFailure)
 	{
 		float giveUpTime = Time.time + wwwTimeout;

@@ -1,7 +1,9 @@
 using System;
 using UnityEngine;
 
-/// <summary>The model of a weapon item, made by PrefabFactory and pooled; its descriptor says what it is.</summary>
+/// <summary>
+/// The model of a weapon item, made by PrefabFactory and pooled; its descriptor says what it is.
+/// </summary>
 public class Weapon : MonoBehaviour
 {
 	public enum Type { MELEE, LIGHT, MEDIUM, HEAVY }
@@ -16,7 +18,10 @@ public class Weapon : MonoBehaviour
 		public float damageStat;
 		public float rateOfFireStat;
 
-		public static bool IsNullOrEmpty(WeaponDescriptor d) => d == null || string.IsNullOrEmpty(d.baseId);
+		public static bool IsNullOrEmpty(WeaponDescriptor d)
+		{
+			return d == null || string.IsNullOrEmpty(d.baseId);
+		}
 	}
 
 	// What a player holds without a gun: the catalogue's default (melee) weapon.
@@ -42,8 +47,15 @@ public class Weapon : MonoBehaviour
 		return new WeaponDescriptor { type = (Type)e.type, rarity = e.rarity, baseId = id, damageStat = e.damage * e.RarityScale, rateOfFireStat = e.rate * e.RarityScale };
 	}
 
-	public void Generate() => descriptor = Describe(prefabId);
-	public void Recycle() => ObjectPoolManager.DestroyPooled(gameObject);
+	public void Generate()
+	{
+		descriptor = Describe(prefabId);
+	}
+
+	public void Recycle()
+	{
+		ObjectPoolManager.DestroyPooled(gameObject);
+	}
 
 	public void HideClothingParts()
 	{

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>A rideable dinosaur. The master decides who mounts it; every client then seats the rider.</summary>
+/// <summary>
+/// A rideable dinosaur. The master decides who mounts it; every client then seats the rider.
+/// </summary>
 public class WorldDinosaur : Photon.MonoBehaviour
 {
 	public NetworkedPlayer rider;

@@ -38,9 +38,15 @@ public class WorldPickup : Photon.PunBehaviour
 	}
 
 	// Where it was placed or last dropped; the arena's middle when that is the origin (never placed).
-	protected Vector3 NonZeroScenePosition() => scenePosition != Vector3.zero ? scenePosition : Arena.Current().transform.position;
+	protected Vector3 NonZeroScenePosition()
+	{
+		return scenePosition != Vector3.zero ? scenePosition : Arena.Current().transform.position;
+	}
 
-	protected void DoRequestSetup() => photonView.RPC("RequestSetup", PhotonTargets.MasterClient, PhotonNetwork.player);
+	protected void DoRequestSetup()
+	{
+		photonView.RPC("RequestSetup", PhotonTargets.MasterClient, PhotonNetwork.player);
+	}
 
 	protected void DisableShadows()
 	{
@@ -58,8 +64,15 @@ public class WorldPickup : Photon.PunBehaviour
 		foreach (Renderer r in GetComponentsInChildren<Renderer>(true)) r.bounds = new Bounds(r.bounds.center, Vector3.one * 100000f);
 	}
 
-	protected void Hide() => SetShown(false);
-	protected void Show() => SetShown(true);
+	protected void Hide()
+	{
+		SetShown(false);
+	}
+
+	protected void Show()
+	{
+		SetShown(true);
+	}
 
 	void SetShown(bool on)
 	{
@@ -83,12 +96,29 @@ public class WorldPickup : Photon.PunBehaviour
 		SetUpVisual();
 	}
 
-	protected virtual void SetUpVisual() { }
-	public virtual void RegisterWithPlayer(NetworkedPlayer player) { }
-	public virtual void DeregisterWithPlayer(NetworkedPlayer player) { }
-	public virtual void RecoverSetup() { }
-	protected virtual void RequestSetup(PhotonPlayer recipient) { }
-	public virtual void DoPickup(int pickerId) { }
+	protected virtual void SetUpVisual()
+	{
+	}
+
+	public virtual void RegisterWithPlayer(NetworkedPlayer player)
+	{
+	}
+
+	public virtual void DeregisterWithPlayer(NetworkedPlayer player)
+	{
+	}
+
+	public virtual void RecoverSetup()
+	{
+	}
+
+	protected virtual void RequestSetup(PhotonPlayer recipient)
+	{
+	}
+
+	public virtual void DoPickup(int pickerId)
+	{
+	}
 
 	public virtual void Drop(Vector3 position, Quaternion orientation, bool isHidden = false)
 	{

@@ -8,8 +8,10 @@ public static class Program
 	public static void Main()
 	{
 		Console.WriteLine("== Menu scene");
-		MenuScene.Build();
+		var menu = MenuScene.Build();
 		EngineLoop.Run(3);
+		Console.WriteLine("-- launch {0}: rate-us prompt shown {1}, {2} coins, {3} gems", PlayerPrefs.GetInt("gameLaunchesRateUs"),
+			menu.rateUs.transform.Find("Prompt").gameObject.activeSelf, GameController.numCoins, GameController.numGems);
 		Console.WriteLine("== Match scene");
 		var match = MatchScene.Build();
 		for (int second = 1; second <= 14; second++)

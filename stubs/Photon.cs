@@ -34,8 +34,6 @@ public enum CloudRegionCode { eu, us, asia, sa, none }
 
 public class PhotonPlayer
 {
-	public int ID;
-	public string NickName;
 	public bool IsLocal;
 }
 
@@ -52,7 +50,6 @@ public static class PhotonNetwork
 
 	/// <summary>RPCs meant only for other players.</summary>
 	public static readonly List<SentRpc> sentToOthers = new List<SentRpc>();
-	static readonly List<PhotonPlayer> others = new List<PhotonPlayer>();
 	internal static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
 	internal static int lastViewId;
 
@@ -60,7 +57,7 @@ public static class PhotonNetwork
 	public static bool connected { get; private set; }
 	public static bool inRoom { get; private set; }
 	public static bool isMasterClient => offlineMode || inRoom;
-	public static PhotonPlayer player { get; } = new PhotonPlayer { ID = 1, NickName = "Player", IsLocal = true };
+	public static PhotonPlayer player { get; } = new PhotonPlayer { IsLocal = true };
 	public static CloudRegionCode CloudRegion { get; private set; } = CloudRegionCode.none;
 
 	public static bool ConnectToRegion(CloudRegionCode region, string gameVersion)
@@ -84,15 +81,13 @@ public static class PhotonNetwork
 
 	public static bool LeaveRoom()
 	{
-		others.Clear();
 		return inRoom = false;
 	}
 
 	/// <summary>Stand-in entry: another player joins the room.</summary>
-	public static PhotonPlayer AnnouncePlayer(string nickName)
+	public static PhotonPlayer AnnouncePlayer()
 	{
-		var p = new PhotonPlayer { ID = others.Count + 2, NickName = nickName };
-		others.Add(p);
+		var p = new PhotonPlayer();
 		foreach (var b in UnityEngine.Object.FindObjectsOfType<Photon.PunBehaviour>()) b.OnPhotonPlayerConnected(p);
 		return p;
 	}
@@ -104,7 +99,6 @@ public static class PhotonNetwork
 	{
 		offlineMode = connected = inRoom = false;
 		CloudRegion = CloudRegionCode.none;
-		others.Clear();
 		sentToOthers.Clear();
 		views.Clear();
 	}

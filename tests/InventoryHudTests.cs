@@ -97,23 +97,6 @@ public class InventoryHudTests
 	}
 
 	[Fact]
-	public void ACrateGivesAmmoForTheCarriedGunsOnly()
-	{
-		Equip("smg");
-		var crate = CratePickup.Create();
-		crate.photonView.RPC("SetAmmo", PhotonTargets.All, true, false, true);
-		crate.RegisterWithPlayer(s.player);
-
-		Assert.Equal(18, s.player.ammo[(int)Weapon.Type.LIGHT]);
-		Assert.Equal("18", s.Get<Text>("smgSlot/ammoText").text);
-		Assert.Equal(0.2f, s.Get<Image>("smgSlot/currentAmmo").fillAmount, 3);
-		Assert.True(On("smgSlot/moreAmmo"));
-		Assert.True(Played("Gameplay_Pickup_SMG"));
-		Assert.False(crate.lightAmmo);
-		Assert.True(crate.heavyAmmo); // no rifle carried, none asked
-	}
-
-	[Fact]
 	public void AmmoIsRefusedWithoutItsGunOrWhenFullAndABackpackAddsRoom()
 	{
 		Equip("rifle");

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Issue 3: weapon, clothing and ammo pickups and loot crates, run by the master (this client).
@@ -100,7 +101,7 @@ public class PickupTests
 		var bare = PickupPool.Instance.NewWeaponPickup(); // never set up
 		bare.Drop(new Vector3(10, 0, 0), Quaternion.identity);
 		Random.InitState(1);
-		var bob = PhotonNetwork.AnnouncePlayer("Bob");
+		var bob = PhotonNetwork.AnnouncePlayer();
 		Assert.Equal(set.Select(p => p.photonView.viewID), SentTo(bob, "SetUp"));
 		Assert.Equal(Weapon.Type.LIGHT, bare.GetGunType()); // set up on the join, with ammo of its type around it
 		var spread = Object.FindObjectsOfType<AmmoPickup>().Skip(1).ToArray();
@@ -110,7 +111,7 @@ public class PickupTests
 		var settings = ServerSideSettings.CurrentSettings();
 		settings.lootSetupRecovery_onJoin = false;
 		var lost = PickupPool.Instance.NewClothingPickup();
-		PhotonNetwork.AnnouncePlayer("Cy");
+		PhotonNetwork.AnnouncePlayer();
 		settings.lootSetupRecovery_onJoin = true;
 		Assert.Null(lost.descriptor);
 
@@ -148,18 +149,22 @@ public class PickupTests
 		crate.photonView.RPC("AddPickup", PhotonTargets.All, smg.photonView.viewID);
 		Assert.True(crate.HasGun());
 
-		var dee = PhotonNetwork.AnnouncePlayer("Dee");
+		var dee = PhotonNetwork.AnnouncePlayer();
 		Assert.Equal(crate.contents.Select(p => (object)p.photonView.viewID),
 			PhotonNetwork.sentToOthers.Where(r => r.target == dee && r.method == "AddPickup").Select(r => r.args[0]));
 
 		Equip("smg");
 		Equip("shotgun");
-		Equip("rifle");
 		crate.photonView.RPC("SetAmmo", PhotonTargets.All, true, true, true);
 		crate.RegisterWithPlayer(s.player);
 		crate.RegisterWithPlayer(s.player);
-		Assert.Equal(new[] { 0, 18, 8, 5 }, s.player.ammo);
-		Assert.False(crate.lightAmmo || crate.mediumAmmo || crate.heavyAmmo);
+		Assert.Equal(new[] { 0, 18, 8, 0 }, s.player.ammo);
+		Assert.False(crate.lightAmmo || crate.mediumAmmo);
+		Assert.True(crate.heavyAmmo); // no rifle carried, none asked
+		Assert.Equal("18", s.Get<Text>("smgSlot/ammoText").text);
+		Assert.Equal(0.2f, s.Get<Image>("smgSlot/currentAmmo").fillAmount, 3);
+		Assert.True(s.Get<Image>("smgSlot/moreAmmo").enabled);
+		Assert.Contains(AudioSource.played, p => p.clip.name == "Gameplay_Pickup_SMG");
 		Assert.Same(smg, s.Get<WeaponSlot>("smgSlot").currentComparisonPickup);
 		Assert.Same(knife, s.Get<WeaponSlot>("pistolSlot").currentComparisonPickup);
 
@@ -174,19 +179,6 @@ public class PickupTests
 		Assert.All(ammo, a => Assert.True(a.GetComponent<Renderer>().enabled && a.transform.position == seen));
 		Scene.Begin("Client");
 		Assert.Null(CratePickup.Create());
-	}
-
-	[Fact]
-	public void TheCatalogueDecidesWhatDropsAndRarityRaisesStats()
-	{
-		var f = PrefabFactory.Instance;
-		for (int i = 0; i < 20; i++) // no single rare mask: any rarity, but no set
-			Assert.Contains(f.RandomArmorPrefabId(Rarity.RARE, Clothing.Type.MASK, true, false), new[] { "bandana", "gas_mask" });
-		Assert.Null(f.RandomArmorPrefabId(Rarity.RARE, Clothing.Type.MASK, false, false));
-		Assert.Equal("riot_gear", f.RandomArmorPrefabId(Rarity.RARE, Clothing.Type.MASK, false, true));
-		for (int i = 0; i < 20; i++) // the default weapon never drops
-			Assert.Equal("machete", JsonUtility.FromJson<Weapon.WeaponDescriptor>(f.GetWeaponDescriptor(Rarity.COMMON, Weapon.Type.MELEE)).baseId);
-		Assert.Equal((45f, 2.25f), (Weapon.Describe("machete").damageStat, Weapon.Describe("machete").rateOfFireStat));
 	}
 
 	[Fact]

@@ -94,6 +94,12 @@ public class SmallBehaviourTests
 		EngineLoop.Run(10, 1 / 60f);
 		Assert.Equal(2, PlayerPrefs.GetInt("qualitySetting"));
 		Assert.False(PerformanceCutoffObject.useLowQualityObjects);
+
+		s = MatchScene.Build(GameType.AR); // an AR match counts no frames
+		s.AddPlayer<AIPlayer>("Bot", 1);
+		s.match.StartMatch();
+		EngineLoop.Run(5, 0.1f);
+		Assert.Equal(2, PlayerPrefs.GetInt("qualitySetting"));
 	}
 
 	[Fact]

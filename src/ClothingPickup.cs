@@ -72,8 +72,9 @@ public class ClothingPickup : WorldPickup
             }
 
             // Destroy old visual (if resetting)
-            foreach (Transform child in clothingParent)
+            for (int i = clothingParent.childCount - 1; i >= 0; i--)
             {
+                Transform child = clothingParent.GetChild(i);
                 if (child == clothingParent)
                 {
                     continue;
@@ -192,19 +193,15 @@ public class ClothingPickup : WorldPickup
         // if we are the master client, we can handle the 'equip' logic without having to spam the network!
         if (view != null && NetworkedPlayer.TryGetFromPhotonView(view, out picker) && picker != null)
         {
-            // Check for null Descriptor
+            // Check for null Descriptor: the picker's is not trusted, so the master gives one of its own
             if (Clothing.ClothingComboDescriptor.IsNullOrEmpty(this.descriptor))
             {
-                Clothing.ClothingComboDescriptor testDescriptor = JsonUtility.FromJson<Clothing.ClothingComboDescriptor>(descriptorJson);
-                if (Clothing.ClothingComboDescriptor.IsNullOrEmpty(testDescriptor))
-                {
-                    var rarity = Util.WeightedChoice<Rarity>(new float[] { 2f, 1.5f, 1f }, new Rarity[] { Rarity.COMMON, Rarity.UNCOMMON, Rarity.RARE });
-                    var type = Clothing.RandomArmorType(true);
-                    string pickupStr = PrefabFactory.Instance.RandomArmorPrefabId(rarity, type, true, true);
+                var rarity = Util.WeightedChoice<Rarity>(new float[] { 2f, 1.5f, 1f }, new Rarity[] { Rarity.COMMON, Rarity.UNCOMMON, Rarity.RARE });
+                var type = Clothing.RandomArmorType(true);
+                string pickupStr = PrefabFactory.Instance.RandomArmorPrefabId(rarity, type, true, true);
 
-                    descriptorJson = PrefabFactory.Instance.GetClothingDescriptor(pickupStr);
-                    photonView.RPC("SetUp", PhotonTargets.All, descriptorJson);
-                }
+                descriptorJson = PrefabFactory.Instance.GetClothingDescriptor(pickupStr);
+                photonView.RPC("SetUp", PhotonTargets.All, descriptorJson);
             }
             else
             {

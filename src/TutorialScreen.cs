@@ -14,7 +14,10 @@ public class TutorialScreen : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        DidTutorial();
+        if (hasDoneTutorial)
+        {
+            DidTutorial();
+        }
     }
 
     void DidTutorial()

@@ -828,7 +828,7 @@ public class UIManager : Photon.PunBehaviour
 			// UI
 			CoverScreen();
 
-			if (MatchManager.Instance().gameType == GameType.FFA)
+			if (MatchManager.Instance().gameType == GameType.FFA || MatchManager.Instance().gameType == GameType.AR)
 			{
 				MenuMatchOverMP.Instance().Populate(MatchManager.Instance().RemainingPlayers(), MatchManager.Instance().TotalPlayers());
 			}

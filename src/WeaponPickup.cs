@@ -370,26 +370,22 @@ public class WeaponPickup : WorldPickup
         NetworkedPlayer player = null;
         if (pickerView != null && NetworkedPlayer.TryGetFromPhotonView(pickerView, out player) && player != null)
         {
-            // It is okay if the descriptor sent by pickup was empty or not
+            // The descriptor sent by the picker is not trusted: the master gives one of its own
             if (Weapon.WeaponDescriptor.IsNullOrEmpty(gunDescriptor))
             {
-                Weapon.WeaponDescriptor sentByPickup = JsonUtility.FromJson<Weapon.WeaponDescriptor>(descriptorJson);
-                if (Weapon.WeaponDescriptor.IsNullOrEmpty(sentByPickup))
-                {
-                    Rarity rarity = Util.WeightedChoice(new float[] {
-                        2f,
-                        1.5f,
-                        1f
-                    }, new Rarity[] {
-                        Rarity.COMMON,
-                        Rarity.UNCOMMON,
-                        Rarity.RARE
-                    });
+                Rarity rarity = Util.WeightedChoice(new float[] {
+                    2f,
+                    1.5f,
+                    1f
+                }, new Rarity[] {
+                    Rarity.COMMON,
+                    Rarity.UNCOMMON,
+                    Rarity.RARE
+                });
 
-                    // Give player here an actual gun to spawn
-                    descriptorJson = PrefabFactory.Instance.GetWeaponDescriptor(rarity);
-                    photonView.RPC("SetUp", PhotonTargets.All, descriptorJson, false);
-                }
+                // Give player here an actual gun to spawn
+                descriptorJson = PrefabFactory.Instance.GetWeaponDescriptor(rarity);
+                photonView.RPC("SetUp", PhotonTargets.All, descriptorJson, false);
             }
             else
             {
@@ -502,7 +498,7 @@ public class WeaponPickup : WorldPickup
             json = JsonUtility.ToJson(gunDescriptor);
             if (!string.IsNullOrEmpty(json))
             {
-                photonView.RPC("SetUp", recipient, json, false);
+                photonView.RPC("SetUp", recipient, json, isDefaultGun);
             }
         }
     }

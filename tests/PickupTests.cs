@@ -66,6 +66,12 @@ public class PickupTests
 		gun.DoPickup(Me); // hidden now and in no crate: nothing
 		Assert.Empty(s.player.guns);
 
+		// The master lacks the data: it gives a gun of its own, not the one the picker sent.
+		var bare = PickupPool.Instance.NewWeaponPickup();
+		bare.Drop(unseen, Quaternion.identity);
+		bare.photonView.RPC("PickUp", PhotonTargets.MasterClient, Me, JsonUtility.ToJson(Weapon.Describe("shotgun")));
+		Assert.Equal(bare.gunDescriptor.baseId, s.player.guns[bare.GetGunType()].baseId);
+
 		Scene.Begin("Client"); // not in a room, so not the master
 		Assert.True(WeaponPickup.CreateDefault() == null && WeaponPickup.CreateRandom() == null && WeaponPickup.CreateLight() == null
 			&& WeaponPickup.CreateFromDescriptor(Weapon.defaultDescriptor) == null && WeaponPickup.CreateRandomForArMode(Rarity.RARE) == null);
@@ -89,6 +95,10 @@ public class PickupTests
 		mask.DoPickup(Me);
 		Assert.Equal(Rarity.RARE, s.player.clothing[Clothing.Type.MASK].rarity);
 		Off(mask);
+		var bare = PickupPool.Instance.NewClothingPickup(); // the master lacks its data: it gives its own, not the picker's
+		bare.Drop(unseen, Quaternion.identity);
+		bare.photonView.RPC("PickUp", PhotonTargets.MasterClient, Me, JsonUtility.ToJson(mask.descriptor));
+		Assert.Equal(bare.descriptor.rarity, s.player.clothing[bare.descriptor.type].rarity);
 		Assert.Null(ClothingPickup.CreateRandom(Rarity.COMMON, Clothing.Type.SHIRT).descriptor);
 		Scene.Begin("Client");
 		Assert.Null(ClothingPickup.CreateRandom());

@@ -35,8 +35,9 @@ public class SmallBehaviourTests
 	}
 
 	[Fact]
-	public void TutorialScreenHidesAtStartAndHoldingBothButtonsCountsDown()
+	public void TutorialScreenWaitsForBothButtonsHeldAndHidesOnceDone()
 	{
+		TutorialScreen.hasDoneTutorial = false;
 		var s = MatchScene.Build();
 		PhotonNetwork.LeaveRoom(); // not in a room yet: no match countdown beeps
 		var tutorial = s.world.tutorial;
@@ -45,11 +46,8 @@ public class SmallBehaviourTests
 		var text = tutorial.transform.Find("Countdown").GetComponent<Text>();
 		s.canvas.Find("gameplayUI").gameObject.SetActive(false);
 		EngineLoop.RunFrame(0.25f);
-		Assert.True(TutorialScreen.hasDoneTutorial);
-		Assert.False(tutorial.gameObject.activeSelf);
-		Assert.True(s.canvas.Find("gameplayUI").gameObject.activeSelf);
+		Assert.True(tutorial.gameObject.activeSelf);
 
-		tutorial.gameObject.SetActive(true);
 		left.OnPointerDown(null);
 		right.OnPointerDown(null);
 		AudioSource.played.Clear();
@@ -68,7 +66,11 @@ public class SmallBehaviourTests
 		}
 		Assert.Equal(new[] { "3", "2", "1" }, shown.Distinct());
 		Assert.False(tutorial.gameObject.activeSelf);
+		Assert.True(TutorialScreen.hasDoneTutorial && s.canvas.Find("gameplayUI").gameObject.activeSelf);
 		Assert.Equal(new[] { "Tutorial_ShortBeep", "Tutorial_ShortBeep", "Tutorial_ShortBeep", "Tutorial_ShortBeep", "Tutorial_LongBeep" }, Sounds());
+		s = MatchScene.Build(); // done: the next match's screen hides at its start
+		EngineLoop.RunFrame(0.25f);
+		Assert.False(s.world.tutorial.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -185,17 +185,17 @@ public class WeaponPickup : WorldPickup
 
                     if (!isHidden && ServerSideSettings.CurrentSettings().ammoRecovery && randomWeaponType != Weapon.Type.MELEE)
                     {
-                        bool hasAmmoPickupNearby = true;
+                        bool noAmmoPickupNearby = true;
                         Collider[] overlaps = Physics.OverlapSphere(transform.position, 1.5f, 1 << LayerMask.NameToLayer("Pickups"), QueryTriggerInteraction.Collide);
                         for (int i = 0; i < overlaps.Length; i++)
                         {
                             if (overlaps[i].GetComponentInParent<AmmoPickup>() != null)
                             {
-                                hasAmmoPickupNearby = false;
+                                noAmmoPickupNearby = false;
                                 break;
                             }
                         }
-                        if (hasAmmoPickupNearby)
+                        if (noAmmoPickupNearby)
                         {
                             int numberToSpawn = Util.WeightedChoice(new float[] { 1f, 4f, 1f }, new int[] { 0, 1, 2 });
                             int numberTried = 0;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 4: what the local player carries and what is near it shows on the HUD's slots.
+// What the local player carries and what is near it shows on the HUD's slots.
 public class InventoryHudTests
 {
 	readonly MatchScene s = MatchScene.Build();

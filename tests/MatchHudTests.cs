@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 5: the in-match HUD, run from its public calls and RPCs in the match scene.
+// The in-match HUD, run from its public calls and RPCs in the match scene.
 public class MatchHudTests
 {
 	MatchScene s;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 3: weapon, clothing and ammo pickups and loot crates, run by the master (this client).
+// Weapon, clothing and ammo pickups and loot crates, run by the master (this client).
 public class PickupTests
 {
 	readonly MatchScene s = MatchScene.Build();

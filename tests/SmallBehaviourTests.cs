@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 2's first test and issue 7: the message queue and the small behaviours of the match scene.
+// The message queue and the small behaviours of the match scene.
 public class SmallBehaviourTests
 {
 	static string[] Sounds() => AudioSource.played.Select(p => p.clip.name).ToArray();

@@ -114,7 +114,7 @@ public class ClothingPickup : WorldPickup
             clothingParent.position += transform.position - (bounds.center - Vector3.up * bounds.extents.y);
             transform.rotation = rot;
 
-            name = $"{Clothing.ClothingTypeToString(descriptor.type)}";
+            name = Clothing.ClothingTypeToString(descriptor.type);
 
             DisableShadows();
             MaximizeBoundsForAR();

@@ -86,8 +86,6 @@ public class CurrencyUI : MonoBehaviour {
 			yield return new WaitForSeconds(delay);
 		}
 
-		Canvas canvas = GetComponentInChildren<Canvas>();
-
 		// only show 40 pennies for rewarded coins/gems
 		int currencyShown = amount;
 		// Caps the animation at 40 dingers however large the amount is. A zero or negative amount

@@ -31,8 +31,7 @@ public class TutorialScreen : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        var bothButtonsArePressed = false;
-        bothButtonsArePressed = leftButton.isPressed && rightButton.isPressed;
+        var bothButtonsArePressed = leftButton.isPressed && rightButton.isPressed;
         if (bothButtonsArePressed)
         {
             // The countdown beeps when the whole-second part drops during this frame. Starting
@@ -52,7 +51,7 @@ public class TutorialScreen : MonoBehaviour
                 {
                     SoundManager.PlaySound2D(GameSound.Tutorial_ShortBeep, 1.0f);
                 }
-                countdownText.text = ((int)timeToHold).ToString();
+                countdownText.text = currentSecond.ToString();
             }
         }
         else

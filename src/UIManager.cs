@@ -415,8 +415,6 @@ public class UIManager : Photon.PunBehaviour
 
     public void UpdateCountdownTimer(float time, float totalTime)
     {
-		float delta;
-		delta = lastTime - time;
 		// Any drop in the countdown counts as matchmaking progress and is stamped into
 		// lastMatchmakingChange.
 		if (time < lastTime)
@@ -623,11 +621,7 @@ public class UIManager : Photon.PunBehaviour
 		Util.LogFormat("***Evaluated game state with {0} total teams, {1} remaining teams, {2} total players, {3} remaining players", _totalTeams.Count, _remainingTeams.Count, total, remaining);
 		// The _lastValid counts are only refreshed while in a room. This way OnConnectionFail can
 		// still show the counts from before the disconnect.
-		if (!PhotonNetwork.inRoom)
-		{
-
-		}
-		else
+		if (PhotonNetwork.inRoom)
 		{
 			_lastValidRem = remaining;
 			_lastValidTot = total;
@@ -717,14 +711,9 @@ public class UIManager : Photon.PunBehaviour
 			remaining = scores.Count;
 		}
 
-		string remainingTeamsString = playerCountRemaining.text;
 		playerCountRemaining.text = Localizer.String("gr_53", true, new string[] { remaining.ToString() });
 
-		if (!PhotonNetwork.inRoom)
-		{
-
-		}
-		else
+		if (PhotonNetwork.inRoom)
 		{
 			_lastValidRem = remaining;
 			_lastValidTot = total;
@@ -1239,6 +1228,5 @@ public class UIManager : Photon.PunBehaviour
 	{
 		// The message id is localized with a single replacement string.
 		messageQueue.Enqueue(Localizer.String(messageId, false, new string[] { replacementText }), messageDuration);
-		return;
 	}
 }

@@ -260,15 +260,11 @@ public class WeaponSlot : MonoBehaviour
             ammoText_plus.gameObject.SetActive(false);
         }
 
-        ammoText.text = string.Format("{0}", ammo);
-
-        float value = ammo;
-        float denom = capacity;
-        float plus = bonusCapacity;
+        ammoText.text = ammo.ToString();
 
         if (currentAmmo != null)
         {
-            currentAmmo.fillAmount = Mathf.InverseLerp(0, denom + plus, value);
+            currentAmmo.fillAmount = Mathf.InverseLerp(0, capacity + bonusCapacity, ammo);
         }
     }
 
